@@ -21,7 +21,7 @@ public class ActiveChecker : MonoBehaviour {
         }
     }
 
-    public void DisableObj()
+    public void DisableObject()
     {
         if (activeCheckList == null || activeCheckList.Length <= 0)
         {
