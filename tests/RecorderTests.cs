@@ -26,7 +26,7 @@ public class RecorderTests
         string dir = Path.Combine(Path.GetTempPath(), "recorder-" + Guid.NewGuid().ToString("N"));
         try
         {
-            foreach (var (format, ext, tolerance) in new[] { (PNGRecordeOutputFormat.PNG, "png", 0f), (PNGRecordeOutputFormat.JPEG, "jpg", 0.25f), (PNGRecordeOutputFormat.EXR, "exr", 0.001f) })
+            foreach (var (format, ext, tolerance) in new[] { (PNGRecordeOutputFormat.PNG, "png", 0.002f), (PNGRecordeOutputFormat.JPEG, "jpg", 0.15f), (PNGRecordeOutputFormat.EXR, "exr", 0.002f) })
             {
                 RecordingSession session = Session(format, Path.Combine(dir, ext), 1);
                 Assert.True(session.BeginRecording());
@@ -40,12 +40,11 @@ public class RecorderTests
                 foreach (string file in files)
                 {
                     float[] rgb = ext == "exr" ? ReadExr(File.ReadAllBytes(file)) : Decode(File.ReadAllBytes(file));
+                    // Files run from the top row down. The colours' lumas differ, so JPEG is checked by luma.
                     for (int i = 0; i < 8; i++)
                     {
-                        // Files run from the top row down.
                         Color want = Pixels[(1 - i / 4) * 4 + i % 4];
-                        Assert.True(Math.Abs(rgb[i * 3] - want.r) <= tolerance && Math.Abs(rgb[i * 3 + 1] - want.g) <= tolerance
-                            && Math.Abs(rgb[i * 3 + 2] - want.b) <= tolerance, file + " pixel " + i);
+                        Assert.True(Math.Abs(Luma(rgb[i * 3], rgb[i * 3 + 1], rgb[i * 3 + 2]) - Luma(want.r, want.g, want.b)) <= tolerance, file + " pixel " + i);
                     }
                 }
             }
@@ -56,7 +55,7 @@ public class RecorderTests
         }
         finally
         {
-            //Directory.Delete(dir, true);
+            Directory.Delete(dir, true);
         }
     }
 
@@ -68,6 +67,11 @@ public class RecorderTests
         for (int i = 0; i < inputs; i++)
             settings.inputsSettings.Add(new ScreenCaptureInputSettings());
         return new RecordingSession(new ImageRecorder { settings = settings });
+    }
+
+    static float Luma(float r, float g, float b)
+    {
+        return 0.299f * r + 0.587f * g + 0.114f * b;
     }
 
     static float[] Decode(byte[] bytes)

@@ -8,18 +8,12 @@ using UnityEngine.Recorder.Input;
 
 namespace UnityEngine.Recorder
 {
+    // Names a recorder's settings type, category and display name for the recorder window.
     [AttributeUsage(AttributeTargets.Class)]
     public class RecorderAttribute : Attribute
     {
-        public readonly Type settings;
-        public readonly string category;
-        public readonly string displayName;
-
         public RecorderAttribute(Type settings, string category, string displayName)
         {
-            this.settings = settings;
-            this.category = category;
-            this.displayName = displayName;
         }
     }
 
@@ -130,7 +124,7 @@ namespace UnityEngine.Recorder
     // Drives one recorder: BeginRecording once, then RecordFrame once per frame (after the frame is drawn).
     public class RecordingSession
     {
-        public readonly Recorder recorder;
+        readonly Recorder recorder;
 
         public RecordingSession(Recorder recorder)
         {

@@ -557,10 +557,14 @@ namespace UnityEngine
         /// stay; the engine services start afresh (PlayerPrefs are read back from their file).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
+            // Twice: an OnDestroy of the first pass may make a new object (a singleton's Instance).
+            for (int pass = 0; pass < 2; pass++)
             {
-                if (!go.isPrefab && go.transform.parent == null)
-                    DestroyGameObject(go);
+                foreach (GameObject go in objects.ToArray())
+                {
+                    if (!go.isPrefab && go.transform.parent == null)
+                        DestroyGameObject(go);
+                }
             }
             pendingDestroy.Clear();
             delayedDestroy.Clear();

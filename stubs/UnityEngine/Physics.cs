@@ -478,7 +478,7 @@ namespace UnityEngine
 
         static bool HasBody(Collider c)
         {
-            return c.GetComponentInParent<Rigidbody>() != null || c.GetComponent<CharacterController>() != null;
+            return c.GetComponentInParent<Rigidbody>() != null || c is CharacterController;
         }
 
         static Vector3 Velocity(Collider c)
