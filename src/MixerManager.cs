@@ -3,14 +3,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The sound mixer's master volume (a plain value here) and the fade-out before a scene change.
+/// Fades the master volume out before a scene change. It goes with the scene it closes, and the
+/// next scene starts at full volume.
 /// </summary>
 public class MixerManager : Singleton<MixerManager>
 {
     [SerializeField]
     float fadeTime = 1f;
-
-    public float masterVolume = 1f;
 
     public void CloseSceneFadeOutMixerWithSceneChange(string sceneName)
     {
@@ -21,10 +20,15 @@ public class MixerManager : Singleton<MixerManager>
     {
         for (float t = 0; t < fadeTime; t += Time.deltaTime)
         {
-            masterVolume = 1f - t / fadeTime;
+            AudioListener.volume = 1f - t / fadeTime;
             yield return null;
         }
-        masterVolume = 0f;
+        AudioListener.volume = 0f;
         SceneManager.LoadScene(sceneName);
+    }
+
+    void OnDestroy()
+    {
+        AudioListener.volume = 1f;
     }
 }

@@ -8,7 +8,7 @@ using Play = AnimateTiledTexture.EPlayType;
 
 // Issue 8: the camera and visual effects.
 [Collection("Engine")]
-public class CameraTests
+public class CameraTests : EngineTest
 {
     static GameObject Go(string name, Vector3 position)
     {
@@ -40,18 +40,6 @@ public class CameraTests
         return r;
     }
 
-    // A script as a scene holds it: serialized fields set before it wakes (with its object, if active).
-    static T Load<T>(GameObject go, params object[] fields) where T : Component
-    {
-        bool active = go.activeSelf;
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-            Host.SetField(c, (string)fields[i], fields[i + 1]);
-        go.SetActive(active);
-        return c;
-    }
-
     static void Near(Vector3 want, Vector3 got, float tolerance = 1e-3f)
     {
         Assert.True((want - got).magnitude < tolerance, want + " != " + got);
@@ -65,17 +53,16 @@ public class CameraTests
     [Fact]
     public void ZoomWithEnableRunsTheJoystickZoomWithItsDelegateAndBack()
     {
-        Host.Reset();
         Singleton<UserInfo>.Instance.bIsJoyStick = true;
         Camera cam = Cam(Vector3.zero);
         Transform a = Go("A", new Vector3(0, 0, 4)).transform, b = Go("B", new Vector3(4, 0, 0)).transform;
         b.rotation = Quaternion.Euler(0, 90, 0);
-        CameraZoomCtrl zoom = Load<CameraZoomCtrl>(new GameObject("Zoom"), "target", a, "zoomTime", 0.5f);
-        CameraZoomCtrl zoomH = Load<CameraZoomCtrl>(new GameObject("ZoomH"), "target", b, "zoomTime", 0.5f);
+        CameraZoomCtrl zoom = Host.AddComponent<CameraZoomCtrl>(new GameObject("Zoom"), "target", a, "zoomTime", 0.5f);
+        CameraZoomCtrl zoomH = Host.AddComponent<CameraZoomCtrl>(new GameObject("ZoomH"), "target", b, "zoomTime", 0.5f);
         int ended = 0, back = 0;
         GameObject go = new GameObject("WithEnable");
         go.SetActive(false);
-        CameraZoomCtrlWithEnable with = Load<CameraZoomCtrlWithEnable>(go, "zoomCtrl", zoom, "zoomCtrl_H", zoomH, "InDel", (DefaultDelegate)(() => ended++));
+        CameraZoomCtrlWithEnable with = Host.AddComponent<CameraZoomCtrlWithEnable>(go, "zoomCtrl", zoom, "zoomCtrl_H", zoomH, "InDel", (DefaultDelegate)(() => ended++));
         go.SetActive(true);
         Host.RunSeconds(0.7f);
         Near(b.position, cam.transform.position);
@@ -92,16 +79,15 @@ public class CameraTests
     [Fact]
     public void ZoomEventMovesTheHeroAndTogglesObjectsAtEachEnd()
     {
-        Host.Reset();
         TestScene.Floor();
         HeroController hero = TestScene.Hero(new Vector3(0, 1, 0));
         Transform near = Go("Near", new Vector3(0, 1, 3)).transform;
         near.rotation = Quaternion.Euler(20, 90, 0);
-        CPC_HeroZoomCtrl zoom = Load<CPC_HeroZoomCtrl>(new GameObject("HeroZoom"), "heroCtrl", hero, "target", near, "zoomTime", 1f);
+        CPC_HeroZoomCtrl zoom = Host.AddComponent<CPC_HeroZoomCtrl>(new GameObject("HeroZoom"), "heroCtrl", hero, "target", near, "zoomTime", 1f);
         GameObject shown = new GameObject("Shown"), hidden = new GameObject("Hidden"), go = new GameObject("ZoomEvent");
         shown.SetActive(false);
         go.SetActive(false);
-        CameraZoomCtrlEvent zoomEvent = Load<CameraZoomCtrlEvent>(go, "bIsEnabled", true, "heroZoomCtrl", zoom, "heroMoveRotEndedState", false,
+        CameraZoomCtrlEvent zoomEvent = Host.AddComponent<CameraZoomCtrlEvent>(go, "bIsEnabled", true, "heroZoomCtrl", zoom, "heroMoveRotEndedState", false,
             "ActiveObjs", new[] { shown }, "DisableObjs", new[] { hidden },
             "reverseActiveObjs", new[] { hidden }, "reverseDisableObjs", new[] { shown });
         Host.Frame();
@@ -125,11 +111,10 @@ public class CameraTests
     [Fact]
     public void CamPosEventSlidesTheCameraInAndOutWithTheHero()
     {
-        Host.Reset();
         TestScene.Floor();
         HeroController hero = TestScene.Hero(new Vector3(0, 1, 0));
         GameObject target = new GameObject("Target"), zone = Box("Zone", new Vector3(0, 1, 10), new Vector3(3, 3, 3), true);
-        Load<CamPosEvent>(zone, "target", target, "deltaY", 0.5f);
+        Host.AddComponent<CamPosEvent>(zone, "target", target, "deltaY", 0.5f);
         Host.Frame();
         Transform cam = hero.mainCamera.transform;
         Assert.Equal(-1f, cam.localPosition.z);
@@ -150,10 +135,9 @@ public class CameraTests
     [Fact]
     public void LookTargetsTurnTheLockedHeroAndCameraTowardThemselves()
     {
-        Host.Reset();
         TestScene.Floor();
         HeroController hero = TestScene.Hero(new Vector3(0, 1, 0));
-        HeroLookTarget look = Load<HeroLookTarget>(Go("Look", new Vector3(5, 1, 0)), "speed", 1f, "bIsZoomIn", true, "zoomFactor", 30f, "zoomOutDelay", 0.5f);
+        HeroLookTarget look = Host.AddComponent<HeroLookTarget>(Go("Look", new Vector3(5, 1, 0)), "speed", 1f, "bIsZoomIn", true, "zoomFactor", 30f, "zoomOutDelay", 0.5f);
         Assert.False(look.enabled);
         Host.Frame();
         Camera cam = hero.mainCamera;
@@ -168,7 +152,7 @@ public class CameraTests
         Assert.InRange(cam.fieldOfView, 59.99f, 60.01f);
         Assert.True(hero.bIsRot && !look.enabled);
 
-        Transform at = Load<LookAtThisObject>(Go("At", new Vector3(0, 1, 5)), "targetObj", hero.transform, "targetCam", cam.transform, "speed", 3f).transform;
+        Transform at = Host.AddComponent<LookAtThisObject>(Go("At", new Vector3(0, 1, 5)), "targetObj", hero.transform, "targetCam", cam.transform, "speed", 3f).transform;
         Host.Frame();
         Assert.False(hero.bIsRot);
         Assert.True(Host.RunUntil(() => hero.bIsRot));
@@ -179,10 +163,9 @@ public class CameraTests
     [Fact]
     public void BlurEventFadesInAndOutThenHidesItself()
     {
-        Host.Reset();
         SuperBlur.SuperBlur blur = Cam(Vector3.zero).gameObject.AddComponent<SuperBlur.SuperBlur>();
         blur.enabled = false;
-        GameObject go = Load<BlurEvent>(new GameObject("Blur"), "blur", blur, "blurDelay", 2f).gameObject;
+        GameObject go = Host.AddComponent<BlurEvent>(new GameObject("Blur"), "blur", blur, "blurDelay", 2f).gameObject;
         Host.Frame();
         Assert.True(blur.enabled);
         Host.RunSeconds(0.6f);
@@ -197,7 +180,6 @@ public class CameraTests
     [Fact]
     public void BillboardsFaceTheCameraAndHeroListenerFollowsItsTarget()
     {
-        Host.Reset();
         Camera cam = Cam(new Vector3(0, 5, -10));
         cam.transform.rotation = Quaternion.Euler(30, 20, 0);
         Vector3 pos = new Vector3(3, 0, 0), dir = cam.transform.position - pos;
@@ -205,14 +187,14 @@ public class CameraTests
         {
             GameObject go = Go(axis.ToString(), pos);
             Rend(go);
-            return Load<EF_Billboard>(go, "Axis", axis).transform;
+            return Host.AddComponent<EF_Billboard>(go, "Axis", axis).transform;
         }
         Transform all = Board(Axis.ALL), x = Board(Axis.X), y = Board(Axis.Y), z = Board(Axis.Z), localY = Board(Axis.LocalY), bar = Board(Axis.Bar);
-        Transform billboard = Load<Billboard>(Go("Billboard", pos)).transform;
-        Transform map = Load<BillboardMap>(Go("Map", pos), "cameraToLookAt", cam).transform;
+        Transform billboard = Host.AddComponent<Billboard>(Go("Billboard", pos)).transform;
+        Transform map = Host.AddComponent<BillboardMap>(Go("Map", pos), "cameraToLookAt", cam).transform;
         Transform followed = Go("Followed", new Vector3(1, 2, 3)).transform;
         followed.rotation = Quaternion.Euler(0, 45, 0);
-        Transform listener = Load<HeroListener>(new GameObject("Listener"), "target", followed).transform;
+        Transform listener = Host.AddComponent<HeroListener>(new GameObject("Listener"), "target", followed).transform;
         Host.RunFrames(2);
         Near(dir.normalized, all.forward);
         Near(new Vector3(0, dir.y, dir.z).normalized, x.forward);
@@ -233,18 +215,17 @@ public class CameraTests
     [Fact]
     public void AnimateTiledTextureRunsItsEffectsUntilItsLifetimeEnds()
     {
-        Host.Reset();
         Camera cam = Cam(new Vector3(0, 0, -10));
         GameObject fx = new GameObject("Fx");
         Renderer r = Rend(fx);
-        Load<AnimateTiledTexture>(fx, "PlayType", Play.Loop, "m_fScrollSpeedX", 0.5f,
+        Host.AddComponent<AnimateTiledTexture>(fx, "PlayType", Play.Loop, "m_fScrollSpeedX", 0.5f,
             "AnimColor", new[] { Color.red, Color.blue }, "AnimColorTime", 1f, "AnimColorOneshot", true,
             "AnimFadeScaleTime", 2f, "AnimScaleMultiple", new Vector3(2, 2, 2), "AnimScaleOneshot", true,
             "AnimPositionSecond", 2f, "AnimMaxPosition", Vector3.up, "AnimPositionOneshot", true,
             "AnimRotatePerSecond", 10f, "AnimRotateValue", 10f, "DisableObjTime", 1.5f);
         GameObject board = Go("Board", new Vector3(3, 0, 0));
         Rend(board);
-        Load<AnimateTiledTexture>(board, "BillboardAxis", AnimateTiledTexture.EBillboard_type.ALL);
+        Host.AddComponent<AnimateTiledTexture>(board, "BillboardAxis", AnimateTiledTexture.EBillboard_type.ALL);
 
         // Ticks at 0, 0.1 ... 0.5 s: the sixth frame is index 3 (0.5, 0.5), scrolled from 0.5 by 6 x 0.05.
         Host.RunFrames(5, 0.1f);
@@ -270,14 +251,13 @@ public class CameraTests
     [Fact]
     public void DragableTextureStretchesAndDestroyDTimeHidesItsObject()
     {
-        Host.Reset();
         GameObject rope = new GameObject("Rope");
         Renderer r = Rend(rope);
         Texture2D tex = new Texture2D(2, 2) { wrapMode = TextureWrapMode.Clamp };
         r.sharedMaterial.mainTexture = tex;
         rope.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { Vector3.zero, new Vector3(0, 2, 0) } };
-        DragableTexture drag = Load<DragableTexture>(rope, "OriginScale", Vector3.one, "Dist", 17f);
-        GameObject fx = Load<DestroyDTime>(new GameObject("Fx"), "DTime", 0.5f).gameObject;
+        DragableTexture drag = Host.AddComponent<DragableTexture>(rope, "OriginScale", Vector3.one, "Dist", 17f);
+        GameObject fx = Host.AddComponent<DestroyDTime>(new GameObject("Fx"), "DTime", 0.5f).gameObject;
         Host.RunFrames(2);
         Assert.Equal(TextureWrapMode.Repeat, tex.wrapMode);
         Near(new Vector3(1, 5, 1), rope.transform.localScale);
@@ -301,10 +281,10 @@ public class CameraTests
         prefab.AddComponent<SphereCollider>().radius = 0.1f;
         Rigidbody body = prefab.AddComponent<Rigidbody>();
         body.useGravity = false;
-        Load<ArrowObj>(prefab, "speed", 500f, "thisRig", body, "ao", prefab.AddComponent<AudioSource>(),
+        Host.AddComponent<ArrowObj>(prefab, "speed", 500f, "thisRig", body, "ao", prefab.AddComponent<AudioSource>(),
             "bowMiss", clips[0], "gunMiss", clips[1], "bowAtk", clips[2], "gunAtk", clips[3]);
         Host.RegisterResource("ArrowObj", prefab);
-        ArrowManager manager = Load<ArrowManager>(new GameObject("ArrowManager"), "arrowCount", 2, "hitObj", new GameObject("Hit"));
+        ArrowManager manager = Host.AddComponent<ArrowManager>(new GameObject("ArrowManager"), "arrowCount", 2, "hitObj", new GameObject("Hit"));
         pool = (List<ArrowObj>)Host.GetField(manager, "arrowObjs");
         return manager;
     }
@@ -312,7 +292,6 @@ public class CameraTests
     [Fact]
     public void ArrowsPlayTheModesMissClipOnTheGroundAndHitClipOnAnEventObj()
     {
-        Host.Reset();
         ArrowManager manager = Arrows(out List<ArrowObj> pool, out AudioClip[] clips);
         GameObject ground = Box("Ground", new Vector3(0, 0, 5), new Vector3(4, 4, 1), true);
         ground.tag = "GROUND";
@@ -343,11 +322,10 @@ public class CameraTests
     [Fact]
     public void VideoPlaysItsClipsInOrderOnceOnTheFirstInput()
     {
-        Host.Reset();
         GameObject screen = new GameObject("Screen");
         VideoPlayer player = screen.AddComponent<VideoPlayer>();
         VideoClip a = Host.CreateVideoClip("a", 1), b = Host.CreateVideoClip("b", 2);
-        Load<VideoPlayerController>(screen, "clips", new List<VideoClip> { a, b });
+        Host.AddComponent<VideoPlayerController>(screen, "clips", new List<VideoClip> { a, b });
         Host.RunFrames(3);
         Assert.Null(player.clip);
 
@@ -368,7 +346,6 @@ public class CameraTests
     [Fact]
     public void FPSDisplaySetsThirtyFramesASecondAndRemovesItsObject()
     {
-        Host.Reset();
         Application.targetFrameRate = -1;
         GameObject go = new GameObject("FPS", typeof(FPSDisplayScript));
         Host.Frame();
@@ -379,7 +356,6 @@ public class CameraTests
     [Fact]
     public void WaitIndicatorShowsUnderTheUIRootAfterTheDelayAndSpins()
     {
-        Host.Reset();
         GameObject root = Go("UIRoot", new Vector3(10, 0, 0));
         root.tag = "UIRoot";
         GameObject prefab = new GameObject("WaitIndicator");
@@ -407,10 +383,9 @@ public class CameraTests
     [Fact]
     public void ZoomPathEasesOverZoomTimeAndReversesFromTheCamerasPose()
     {
-        Host.Reset();
         Camera cam = Cam(Vector3.zero);
         Transform target = Go("Target", new Vector3(0, 0, 8)).transform;
-        CameraZoomCtrl zoom = Load<CameraZoomCtrl>(new GameObject("Zoom"), "target", target, "zoomTime", 2f);
+        CameraZoomCtrl zoom = Host.AddComponent<CameraZoomCtrl>(new GameObject("Zoom"), "target", target, "zoomTime", 2f);
         int calls = 0;
         zoom.ReversePlayZoomAction(() => calls++);
         Host.Frame();
@@ -442,7 +417,7 @@ public class CameraTests
         Host.Reset();
         GameObject go = new GameObject("Flipbook");
         r = Rend(go);
-        Load<AnimateTiledTexture>(go, "PlayType", type);
+        Host.AddComponent<AnimateTiledTexture>(go, "PlayType", type);
         List<Vector2> offsets = new List<Vector2> { r.material.GetTextureOffset("_MainTex") };
         for (int i = 0; i < frames; i++)
         {
@@ -466,7 +441,6 @@ public class CameraTests
     [Fact]
     public void ArrowPoolKeepsAtMostArrowCountInFlight()
     {
-        Host.Reset();
         ArrowManager manager = Arrows(out List<ArrowObj> pool, out _);
         for (int i = 0; i < 3; i++)
         {

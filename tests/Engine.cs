@@ -16,11 +16,24 @@ public class EngineFixture : IDisposable
 
     public EngineFixture()
     {
+        Host.EchoLog = false;
         Host.SetPlayerPrefsPath(prefs);
     }
 
     public void Dispose()
     {
         File.Delete(prefs);
+    }
+}
+
+// Each test is a new start with nothing saved.
+[Collection("Engine")]
+public abstract class EngineTest
+{
+    protected EngineTest()
+    {
+        Host.Reset();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.Save();
     }
 }

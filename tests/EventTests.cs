@@ -5,7 +5,7 @@ using Xunit;
 
 // Events: outline and eye, tap, item pickup, memos, pinch and swipe, animation events (issue 6).
 [Collection("Engine")]
-public class EventTests : IDisposable
+public class EventTests : EngineTest
 {
     static readonly Vector2 Centre = new Vector2(640f, 360f);
     readonly Material glow = new Material();
@@ -13,34 +13,11 @@ public class EventTests : IDisposable
 
     public EventTests()
     {
-        Host.Reset();
-        Host.SetScreen(1280, 720);
-        PlayerPrefs.DeleteAll();
         PlayerPrefs.SetString("Language", "0");
         TestScene.Floor();
         // Stands at (0, 1, 0) with its camera at (0, 2, 0).
         hero = TestScene.Hero(new Vector3(0f, 1f, 0f));
         Host.Frame();
-    }
-
-    // What these tests saved goes, so none of it reaches other tests.
-    public void Dispose()
-    {
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-    }
-
-    // Adds T with its serialized fields (name, value pairs) set before Awake, as a scene load does.
-    static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            Host.SetField(c, (string)fields[i], fields[i + 1]);
-        }
-        go.SetActive(true);
-        return c;
     }
 
     static GameObject Inactive(string name)
@@ -57,7 +34,7 @@ public class EventTests : IDisposable
         go.transform.position = at;
         go.AddComponent<MeshRenderer>().material = new Material();
         go.AddComponent<BoxCollider>();
-        T ev = Add<T>(go, fields);
+        T ev = Host.AddComponent<T>(go, fields);
         Host.SetField(ev, "targetMat", glow);
         return ev;
     }
@@ -68,7 +45,7 @@ public class EventTests : IDisposable
         go.tag = "ZoomHandObj";
         go.transform.position = at;
         go.AddComponent<BoxCollider>();
-        ZoomHandEventWithStoryCheckTarget cube = Add<ZoomHandEventWithStoryCheckTarget>(go, fields);
+        ZoomHandEventWithStoryCheckTarget cube = Host.AddComponent<ZoomHandEventWithStoryCheckTarget>(go, fields);
         Host.SetField(cube, "mainCamera", hero.mainCamera);
         return cube;
     }
@@ -211,7 +188,7 @@ public class EventTests : IDisposable
     {
         GameObject page = Inactive("Page"), after = Inactive("After"), shown = Inactive("Shown"), gone = new GameObject("Gone");
         UILabel label = page.AddComponent<UILabel>();
-        TweenAlphaCtrl ctrl = Add<TweenAlphaCtrl>(new GameObject("MemoUI"), "page", page, "label", label);
+        TweenAlphaCtrl ctrl = Host.AddComponent<TweenAlphaCtrl>(new GameObject("MemoUI"), "page", page, "label", label);
         AudioClip[] voice = { TestScene.Clip(1f), TestScene.Clip(2f) };
         SoundPlayWithDelay so = Inactive("Voice").AddComponent<SoundPlayWithDelay>();
         Host.SetField(so, "delay", 0.5f);
@@ -219,7 +196,7 @@ public class EventTests : IDisposable
         // A layer-8 object is sent DisableObject: ActiveChecker receives it.
         GameObject checker = new GameObject("Checker");
         checker.layer = 8;
-        Add<ActiveChecker>(checker, "activeCheckList", new[] { new SoundPlayed { soundObj = so.gameObject } });
+        Host.AddComponent<ActiveChecker>(checker, "activeCheckList", new[] { new SoundPlayed { soundObj = so.gameObject } });
         MemoTouchEvent memo = Ev<MemoTouchEvent>(new Vector3(0f, 2f, 2f), "text", "일기", "engText", "Diary", "engClips", voice,
             "alphaCtrl", ctrl, "so", so, "soEnd", after, "activeObjs", new[] { shown }, "disableObjs", new[] { gone, checker });
         Host.Frame();
@@ -242,7 +219,7 @@ public class EventTests : IDisposable
     public void AMapMemoHoldsTheHeroUntilTheNextTouch()
     {
         GameObject map = Inactive("Map");
-        TweenAlphaCtrl ctrl = Add<TweenAlphaCtrl>(new GameObject("MemoUI"));
+        TweenAlphaCtrl ctrl = Host.AddComponent<TweenAlphaCtrl>(new GameObject("MemoUI"));
         MemoTouchEventWithMap memo = Ev<MemoTouchEventWithMap>(new Vector3(0f, 2f, 2f), "targetObj", map, "alphaCtrl", ctrl);
         Look(memo.transform.position);
         TestScene.Tap(Centre);
@@ -296,18 +273,18 @@ public class EventTests : IDisposable
     {
         hero.mainCamera.gameObject.AddComponent<SuperBlur.SuperBlur>().enabled = false;
         Animator door = new GameObject("Door").AddComponent<Animator>();
-        Add<AnimTriggerEvents>(new GameObject("Trigger"), "ctrlAnimCtrl", door, "animTrigger", "Open");
+        Host.AddComponent<AnimTriggerEvents>(new GameObject("Trigger"), "ctrlAnimCtrl", door, "animTrigger", "Open");
         BaseEvent near = Ev<BaseEvent>(new Vector3(0f, 2f, 2f));
         GameObject shown = Inactive("Shown"), gone = new GameObject("Gone"), end = Inactive("End");
         BoxCollider wakes = gone.AddComponent<BoxCollider>();
         wakes.enabled = false;
         UILabel lb = Inactive("Label").AddComponent<UILabel>();
-        AnimEndedChecker ani = Add<AnimEndedChecker>(new GameObject("Fade"), "lb", lb);
+        AnimEndedChecker ani = Host.AddComponent<AnimEndedChecker>(new GameObject("Fade"), "lb", lb);
         Assert.True(lb.gameObject.activeSelf && hero.mainCamera.GetComponent<SuperBlur.SuperBlur>().enabled);
         Assert.Equal("Fade", lb.text);
-        AnimationEndedEvent ended = Add<AnimationEndedEvent>(new GameObject("Ended"), "activeObjs", new[] { shown },
+        AnimationEndedEvent ended = Host.AddComponent<AnimationEndedEvent>(new GameObject("Ended"), "activeObjs", new[] { shown },
             "events", new List<EventDelegate> { new EventDelegate { target = ani, methodName = "AnimationStart" } });
-        AnimationObjActiveEvent toggles = Add<AnimationObjActiveEvent>(new GameObject("Toggles"), "activeObjs", new[] { end }, "disableObjs", new[] { shown },
+        AnimationObjActiveEvent toggles = Host.AddComponent<AnimationObjActiveEvent>(new GameObject("Toggles"), "activeObjs", new[] { end }, "disableObjs", new[] { shown },
             "activeCollider", new Collider[] { wakes }, "disableCollider", new[] { near.GetComponent<Collider>() },
             "endedEvent", new EventDelegate { target = ani, methodName = "AnimationEnded" });
         Host.RunFrames(2);
@@ -329,7 +306,7 @@ public class EventTests : IDisposable
     public void AnActiveCheckerWaitsForEverySound()
     {
         GameObject a = new GameObject("A"), b = new GameObject("B"), end = Inactive("End");
-        ActiveChecker checker = Add<ActiveChecker>(new GameObject("Checker"), "checkEndedActiveObj", end,
+        ActiveChecker checker = Host.AddComponent<ActiveChecker>(new GameObject("Checker"), "checkEndedActiveObj", end,
             "activeCheckList", new[] { new SoundPlayed { soundObj = a, isPlayed = true }, new SoundPlayed { soundObj = b } });
         Host.Frame();
         checker.PlaySound(b);

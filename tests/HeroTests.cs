@@ -1,30 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // The hero, scene and save jobs, through the scripts as a scene joins them.
 [Collection("Engine")]
-public class HeroTests : IDisposable
+public class HeroTests : EngineTest
 {
     static readonly Vector2 Low = new Vector2(640f, 200f), High = new Vector2(640f, 300f);
-
-    public HeroTests()
-    {
-        Host.Reset();
-        Host.EchoLog = false;
-        Host.SetPlayerPrefsPath(Path.Combine(Path.GetTempPath(), "hero-tests-prefs.json"));
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-    }
-
-    // Other tests get the default prefs file and the log echo back.
-    public void Dispose()
-    {
-        Host.SetPlayerPrefsPath(null);
-        Host.EchoLog = true;
-    }
 
     // A hero standing on the floor; a gyro attitude of -90 degrees about x levels its camera.
     static HeroController Hero(bool joyStick = false)
@@ -51,20 +34,6 @@ public class HeroTests : IDisposable
         block.transform.position = position;
         block.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.5f);
         return block;
-    }
-
-    // A component whose serialized fields are set before it wakes, as a scene loads it.
-    static T Loaded<T>(params object[] fields) where T : Component
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            Host.SetField(component, (string)fields[i], fields[i + 1]);
-        }
-        go.SetActive(true);
-        return component;
     }
 
     static ChapterSaveData Data(string next, bool second)
@@ -133,7 +102,7 @@ public class HeroTests : IDisposable
         Host.Frame();
         Host.PressKey(KeyCode.Escape);
         Host.RunFrames(15);
-        Assert.InRange(MixerManager.Instance.masterVolume, 0.4f, 0.6f);
+        Assert.InRange(AudioListener.volume, 0.4f, 0.6f);
         Host.RunFrames(30);
         Assert.Equal(1, loads);
         Assert.Equal("ChapterSelect", Host.ActiveScene);
@@ -209,13 +178,13 @@ public class HeroTests : IDisposable
     [Fact]
     public void AutoSavesAreReportedAfterANewStart()
     {
-        Loaded<ChapterAutoSave>("autoSaveData", Data("Ch1", true));
+        Host.AddComponent<ChapterAutoSave>(new GameObject(), "autoSaveData", Data("Ch1", true));
         Host.Frame();
         Assert.Equal("Ch1", UserInfo.Instance.NextChapterObjName);
-        Loaded<ChapterAutoSaveWithStoryCheck>("firstAutoSaveData", Data("Ch2a", false), "secondAutoSaveData", Data("Ch2b", true));
+        Host.AddComponent<ChapterAutoSaveWithStoryCheck>(new GameObject(), "firstAutoSaveData", Data("Ch2a", false), "secondAutoSaveData", Data("Ch2b", true));
         Host.Frame();
         Assert.Equal("Ch2b", UserInfo.Instance.NextChapterObjName);
-        Loaded<ChapterAutoSaveWithUserInfo>("autoSaveData", Data("Ch3", false));
+        Host.AddComponent<ChapterAutoSaveWithUserInfo>(new GameObject(), "autoSaveData", Data("Ch3", false));
         Host.Frame();
         Host.Reset();
         Assert.Equal("Ch3", UserInfo.Instance.NextChapterObjName);
@@ -226,7 +195,7 @@ public class HeroTests : IDisposable
     public void MenusSwitchTheirViews()
     {
         GameObject onePage = new GameObject("OnePage"), scroll = new GameObject("Scroll");
-        ChapterPanelUI panel = Loaded<ChapterPanelUI>("OnePageUI", onePage, "ScrollPageUI", scroll);
+        ChapterPanelUI panel = Host.AddComponent<ChapterPanelUI>(new GameObject(), "OnePageUI", onePage, "ScrollPageUI", scroll);
         Assert.True(onePage.activeSelf && !scroll.activeSelf);
         panel.OnClickViewChange();
         Assert.True(scroll.activeSelf && !onePage.activeSelf);
@@ -240,7 +209,7 @@ public class HeroTests : IDisposable
             fields.Add(name);
             fields.Add(views[name] = new GameObject(name));
         }
-        ChapterOptionUI options = Loaded<ChapterOptionUI>(fields.ToArray());
+        ChapterOptionUI options = Host.AddComponent<ChapterOptionUI>(new GameObject(), fields.ToArray());
         foreach (KeyValuePair<Action, string> open in new Dictionary<Action, string> {
             { options.OnClickLanguageBtn, "languageUI" }, { options.OnClickSubTitlesBtn, "subtitleUI" },
             { options.OnClickGraphicsBtn, "graphicsUI" }, { options.OnClickVolumeBtn, "soundUI" }, { options.OnClickTipBtn, "tipUI" } })
@@ -263,7 +232,7 @@ public class HeroTests : IDisposable
         Func<Camera> blind = () =>
         {
             Camera camera = new GameObject("Camera").AddComponent<Camera>();
-            Loaded<FakeBlind>("targetCamera", camera, "originMask", (LayerMask)1, "deltaMask", (LayerMask)2);
+            Host.AddComponent<FakeBlind>(new GameObject(), "targetCamera", camera, "originMask", (LayerMask)1, "deltaMask", (LayerMask)2);
             Host.Frame();
             return camera;
         };
@@ -284,7 +253,7 @@ public class HeroTests : IDisposable
     [Fact]
     public void AnAchievementIsReportedAtEveryEnable()
     {
-        EnableGPGSAchievement achievement = Loaded<EnableGPGSAchievement>("AchievementStr", "ach_walk");
+        EnableGPGSAchievement achievement = Host.AddComponent<EnableGPGSAchievement>(new GameObject(), "AchievementStr", "ach_walk");
         Assert.Equal(100.0, Host.AchievementProgress["ach_walk"]);
         Host.AchievementProgress.Clear();
         achievement.gameObject.SetActive(false);

@@ -48,15 +48,13 @@ public sealed class GameServerFixture : IDisposable
 }
 
 [Collection("Engine")]
-public class NetworkTests : IClassFixture<GameServerFixture>
+public class NetworkTests : EngineTest, IClassFixture<GameServerFixture>
 {
     readonly GameServerFixture server;
 
     public NetworkTests(GameServerFixture server)
     {
         this.server = server;
-        Host.Reset();
-        PlayerPrefs.DeleteAll();
     }
 
     class Receiver : MonoBehaviour

@@ -8,7 +8,7 @@ using UnityEngine.Recorder.Input;
 using Xunit;
 
 [Collection("Engine")]
-public class RecorderTests
+public class RecorderTests : EngineTest
 {
     // Screen pixels as Unity orders them, bottom row first.
     static readonly Color[] Pixels =
@@ -20,7 +20,6 @@ public class RecorderTests
     [Fact]
     public void ImageRecorderWritesEachFrameOfTheScreenInTheChosenFormat()
     {
-        Host.Reset();
         Host.SetScreen(4, 2);
         Host.SetScreenPixels(4, 2, Pixels);
         string dir = Path.Combine(Path.GetTempPath(), "recorder-" + Guid.NewGuid().ToString("N"));

@@ -1,43 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using TMPro;
 using UnityEngine;
 using Xunit;
 
 // Sounds, voices, subtitles and footsteps (issue 7, jobs 1 to 7).
 [Collection("Engine")]
-public class SoundTests : IDisposable
+public class SoundTests : EngineTest
 {
-    // Saved settings go to a file of this test's own, so none reach other tests.
-    readonly string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-
-    public SoundTests()
-    {
-        Host.Reset();
-        Host.SetPlayerPrefsPath(prefs);
-    }
-
-    public void Dispose()
-    {
-        Host.SetPlayerPrefsPath(null);
-        File.Delete(prefs);
-    }
-
-    // Adds T to go with its serialized fields (name, value pairs) set before Awake, as loading a
-    // scene does; go ends active.
-    internal static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            Host.SetField(c, (string)fields[i], fields[i + 1]);
-        }
-        go.SetActive(true);
-        return c;
-    }
-
     internal static List<AudioClip> Played()
     {
         return Host.SoundsPlayed.ConvertAll(p => p.Value);
@@ -62,7 +32,7 @@ public class SoundTests : IDisposable
     {
         AudioClip a = TestScene.Clip(2f), b = TestScene.Clip(3f);
         GameObject starts = Inactive("Start"), ends = Inactive("End");
-        GooSoundBase seq = Add<GooSoundBase>(new GameObject("Seq"), "audios", new[] { a, null, b }, "StartActiveObjs", new[] { starts }, "EndedActiveObjs", new[] { ends });
+        GooSoundBase seq = Host.AddComponent<GooSoundBase>(new GameObject("Seq"), "audios", new[] { a, null, b }, "StartActiveObjs", new[] { starts }, "EndedActiveObjs", new[] { ends });
         seq.PlayVRSound();
         Assert.True(starts.activeSelf);
         Host.RunSeconds(2.5f);
@@ -80,8 +50,8 @@ public class SoundTests : IDisposable
     public void ManagerPlaysStopsAndRemovesTheRegisteredSounds()
     {
         GameObject ends = Inactive("End");
-        GooSoundBase seq = Add<GooSoundBase>(new GameObject("Seq"), "audios", new[] { TestScene.Clip(2f) }, "EndedActiveObjs", new[] { ends });
-        GooOneSoundBase one = Add<GooOneSoundBase>(new GameObject("One"), "thisAudio", TestScene.Clip(3f));
+        GooSoundBase seq = Host.AddComponent<GooSoundBase>(new GameObject("Seq"), "audios", new[] { TestScene.Clip(2f) }, "EndedActiveObjs", new[] { ends });
+        GooOneSoundBase one = Host.AddComponent<GooOneSoundBase>(new GameObject("One"), "thisAudio", TestScene.Clip(3f));
         GooSoundManager manager = Singleton<GooSoundManager>.Instance;
         manager.AllPlaySounds();
         Host.Frame();
@@ -97,8 +67,8 @@ public class SoundTests : IDisposable
     public void SoundPlayerPlaysAgainAfterItEndsButOncePlayerPlaysOnce()
     {
         AudioClip a = TestScene.Clip(1f), b = TestScene.Clip(1f);
-        GooSoundPlayer player = Add<GooSoundPlayer>(new GameObject("Player"), "audios", new[] { a });
-        GooOncePlayer once = Add<GooOncePlayer>(new GameObject("Once"), "audios", new[] { b });
+        GooSoundPlayer player = Host.AddComponent<GooSoundPlayer>(new GameObject("Player"), "audios", new[] { a });
+        GooOncePlayer once = Host.AddComponent<GooOncePlayer>(new GameObject("Once"), "audios", new[] { b });
         for (int i = 0; i < 2; i++)
         {
             player.VRAudioPlay();
@@ -123,7 +93,7 @@ public class SoundTests : IDisposable
         book.currentPage = 3;
         GameObject voice = TestScene.Child(book.gameObject, "Voice");
         TestScene.Child(voice, "Text").AddComponent<TextMeshProUGUI>();
-        GooOncePlayerWithUISub player = Add<GooOncePlayerWithUISub>(voice, "korText", "Page", "engText", "Page EN", "reverseBook", true,
+        GooOncePlayerWithUISub player = Host.AddComponent<GooOncePlayerWithUISub>(voice, "korText", "Page", "engText", "Page EN", "reverseBook", true,
             "audios", new[] { Sub(kor, "Annyeong") }, "engAudios", new[] { Sub(eng, "Hello") });
         Assert.Equal("Page EN", voice.GetComponentInChildren<TextMeshProUGUI>().text);
         player.VRAudioPlay();
@@ -148,8 +118,8 @@ public class SoundTests : IDisposable
         zone.transform.position = new Vector3(0f, 1f, 10f);
         fadeZone.transform.position = new Vector3(10f, 1f, 0f);
         zone.AddComponent<BoxCollider>().isTrigger = fadeZone.AddComponent<BoxCollider>().isTrigger = true;
-        Add<GooSoundTriggerOnce>(zone, "triggerAudios", new[] { a, b, c });
-        GooSoundTriggerOnceFadeOut fade = Add<GooSoundTriggerOnceFadeOut>(fadeZone, "audios", new[] { d }, "fadeTime", 1f, "bIsTriggerExitStop", true);
+        Host.AddComponent<GooSoundTriggerOnce>(zone, "triggerAudios", new[] { a, b, c });
+        GooSoundTriggerOnceFadeOut fade = Host.AddComponent<GooSoundTriggerOnceFadeOut>(fadeZone, "audios", new[] { d }, "fadeTime", 1f, "bIsTriggerExitStop", true);
         Host.RunFrames(3);
         hero.transform.position = zone.transform.position;
         Host.RunSeconds(1.2f);
@@ -167,7 +137,7 @@ public class SoundTests : IDisposable
     {
         TestScene.Floor();
         HeroController hero = TestScene.Hero(new Vector3(0f, 1f, 0f));
-        EnableRoyceVoiceWithTrigger royce = Add<EnableRoyceVoiceWithTrigger>(new GameObject("Royce"), "defaultClip", TestScene.Clip(1f), "firstDelay", 2f);
+        EnableRoyceVoiceWithTrigger royce = Host.AddComponent<EnableRoyceVoiceWithTrigger>(new GameObject("Royce"), "defaultClip", TestScene.Clip(1f), "firstDelay", 2f);
         royce.transform.position = new Vector3(0f, 1f, 10f);
         royce.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         Host.RunSeconds(1.9f);
@@ -189,7 +159,7 @@ public class SoundTests : IDisposable
         PlayerPrefs.SetString("Language", "0");
         UserInfo.Instance.bisBlindMode = true;
         AudioClip line = TestScene.Clip(1f);
-        FakeHelpVoice fake = Add<FakeHelpVoice>(new GameObject("FakeHelpVoice"), "voices", new[] { TestScene.Clip(1f) }, "engVoices", new[] { line }, "firstDelay", 0.5f);
+        FakeHelpVoice fake = Host.AddComponent<FakeHelpVoice>(new GameObject("FakeHelpVoice"), "voices", new[] { TestScene.Clip(1f) }, "engVoices", new[] { line }, "firstDelay", 0.5f);
         GameObject spot = Inactive("Spot");
         spot.transform.position = new Vector3(3f, 0f, 4f);
         spot.AddComponent<EnablePlayFakeVoice>();
@@ -226,7 +196,7 @@ public class SoundTests : IDisposable
             types.Add(info);
             textures.Add(tex);
         }
-        return Add<FootDBManager>(new GameObject("FootDB"), "footTypes", types, "footTextureTypes", textures);
+        return Host.AddComponent<FootDBManager>(new GameObject("FootDB"), "footTypes", types, "footTextureTypes", textures);
     }
 
     static Collider WoodFloor(Texture2D wood)
@@ -256,7 +226,7 @@ public class SoundTests : IDisposable
         walker.transform.position = new Vector3(0f, 0.05f, 0f);
         CharacterController cc = walker.AddComponent<CharacterController>();
         cc.center = Vector3.up;
-        FootStepPlayer steps = Add<FootStepPlayer>(walker, "dbManager", db, "audioSource", walker.AddComponent<AudioSource>(), "characterController", cc,
+        FootStepPlayer steps = Host.AddComponent<FootStepPlayer>(walker, "dbManager", db, "audioSource", walker.AddComponent<AudioSource>(), "characterController", cc,
             "triggerBy", Footsteps.TriggeredBy.TRAVELED_DISTANCE, "groundCheckDistance", 1f, "maxVol", 1f);
         for (int i = 0; i < 90; i++)
         {
@@ -298,9 +268,9 @@ public class SoundTests : IDisposable
     [Fact]
     public void FadesRiseAndFallLinearly()
     {
-        GooSoundFadaIn fadeIn = Add<GooSoundFadaIn>(new GameObject("In"), "audios", new[] { TestScene.Clip(4f) }, "fadeTime", 2f);
-        GooSoundFadaOut fadeOut = Add<GooSoundFadaOut>(new GameObject("Out"), "audios", new[] { TestScene.Clip(4f) }, "fadeTime", 2f);
-        GooSoundFadeInOut both = Add<GooSoundFadeInOut>(new GameObject("Both"), "audios", new[] { TestScene.Clip(4f) }, "fadeInTime", 1f, "fadeOutTime", 1f);
+        GooSoundFadaIn fadeIn = Host.AddComponent<GooSoundFadaIn>(new GameObject("In"), "audios", new[] { TestScene.Clip(4f) }, "fadeTime", 2f);
+        GooSoundFadaOut fadeOut = Host.AddComponent<GooSoundFadaOut>(new GameObject("Out"), "audios", new[] { TestScene.Clip(4f) }, "fadeTime", 2f);
+        GooSoundFadeInOut both = Host.AddComponent<GooSoundFadeInOut>(new GameObject("Both"), "audios", new[] { TestScene.Clip(4f) }, "fadeInTime", 1f, "fadeOutTime", 1f);
         GooSoundBase[] sounds = { fadeIn, fadeOut, both };
         float[] Volumes() => Array.ConvertAll(sounds, s => s.GetComponent<AudioSource>().volume);
         foreach (GooSoundBase s in sounds)
@@ -327,14 +297,14 @@ public class SoundTests : IDisposable
     {
         PlayerPrefs.SetString("Language", setting);
         UserInfo.Instance.bisBlindMode = true;
-        FakeHelpVoice fake = Add<FakeHelpVoice>(new GameObject("FakeHelpVoice"), "voices", new[] { Named("kor") }, "engVoices", new[] { Named("eng") },
+        FakeHelpVoice fake = Host.AddComponent<FakeHelpVoice>(new GameObject("FakeHelpVoice"), "voices", new[] { Named("kor") }, "engVoices", new[] { Named("eng") },
             "chnVoices", new[] { Named("chn") }, "japVoices", new[] { Named("jap") });
         fake.SetPlayVoice(new GameObject("Spot"));
         Host.RunFrames(2);
         Assert.Equal(language, Played()[0].name);
         GameObject sub = new GameObject("Sub");
         TestScene.Child(sub, "Text").AddComponent<TextMeshProUGUI>();
-        Add<GooOncePlayerWithUISub>(sub, "korText", "kor", "engText", "eng", "chnText", "chn", "japText", "jap");
+        Host.AddComponent<GooOncePlayerWithUISub>(sub, "korText", "kor", "engText", "eng", "chnText", "chn", "japText", "jap");
         Assert.Equal(language, sub.GetComponentInChildren<TextMeshProUGUI>().text);
     }
 }

@@ -4,13 +4,8 @@ using Xunit;
 
 // Text effects (issue 7, job 8).
 [Collection("Engine")]
-public class TextTests
+public class TextTests : EngineTest
 {
-    public TextTests()
-    {
-        Host.Reset();
-    }
-
     static TextMeshPro Caption()
     {
         return TxMeshRotationRemove.Instance.gameObject.GetComponentInChildren<TextMeshPro>(true);
@@ -86,7 +81,7 @@ public class TextTests
         AudioClip clip = TestScene.Clip(4f);
         TXSoundObject first = Spot("one", new Vector3(1f, 2f, 3f)), second = Spot("two", new Vector3(-1f, 2f, 0f));
         GameObject narrator = new GameObject("Narrator");
-        TxSoundPlayer player = SoundTests.Add<TxSoundPlayer>(narrator, "vrAudio", narrator.AddComponent<ResonanceAudioSource>(), "audioClip", clip, "fontSize", 4f);
+        TxSoundPlayer player = Host.AddComponent<TxSoundPlayer>(narrator, "vrAudio", narrator.AddComponent<ResonanceAudioSource>(), "audioClip", clip, "fontSize", 4f);
         player.txObject.Add(new TxSoundObjectWithDelay { obj = first, delay = 0.5f, fadeTime = 1f });
         player.txObject.Add(new TxSoundObjectWithDelay { obj = second, delay = 0.5f, fadeTime = 1f });
         Host.Frame();

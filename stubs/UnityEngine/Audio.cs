@@ -57,6 +57,12 @@ namespace UnityEngine
         }
     }
 
+    // The master volume of what is heard (nothing is, here).
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+    }
+
     public static partial class Host
     {
         /// <summary>Every sound that started playing: the source and its clip, in order.</summary>

@@ -67,6 +67,12 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            return AddComponent(componentType, null);
+        }
+
+        // beforeAwake runs on the new component before its Awake, as a scene load sets serialized fields.
+        internal Component AddComponent(Type componentType, Action<Component> beforeAwake)
+        {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
@@ -80,6 +86,8 @@ namespace UnityEngine
             Host.FillSerializedFields(component);
             components.Add(component);
             component.OnAdded();
+            if (beforeAwake != null)
+                beforeAwake(component);
             if (activeInHierarchy)
                 Host.Awaken(component);
             return component;

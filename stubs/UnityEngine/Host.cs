@@ -348,7 +348,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || f.IsLiteral)
+            if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral)
                 return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
@@ -452,7 +452,7 @@ namespace UnityEngine
             bool engine = from.GetType().Assembly == typeof(Object).Assembly;
             foreach (FieldInfo f in ScriptFields(from.GetType()))
             {
-                if (f.IsStatic || f.IsLiteral || f.IsNotSerialized || (!engine && !IsSerialized(f)))
+                if (f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) || (!engine && !IsSerialized(f)))
                     continue;
                 f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
             }
@@ -576,9 +576,21 @@ namespace UnityEngine
             Physics.ResetState();
             PlayerPrefs.ResetState();
             Social.ResetState();
+            SetScreen(1280, 720);
         }
 
         // ---- fields, as loading a scene sets them ----
+
+        /// <summary>Adds a component as loading a scene does: its serialized fields (name, value pairs) are set
+        /// before it wakes.</summary>
+        public static T AddComponent<T>(GameObject go, params object[] fields) where T : Component
+        {
+            return (T)go.AddComponent(typeof(T), c =>
+            {
+                for (int i = 0; i < fields.Length; i += 2)
+                    SetField(c, (string)fields[i], fields[i + 1]);
+            });
+        }
 
         /// <summary>Sets a field (any visibility, base classes too) or property by name.</summary>
         public static void SetField(object target, string name, object value)

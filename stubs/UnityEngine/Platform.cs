@@ -124,6 +124,7 @@ namespace UnityEngine
             Host.SoundsPlayed.Clear();
             Host.AnimatorTriggers.Clear();
             Host.GuiLabels.Clear();
+            AudioListener.volume = 1f;
         }
     }
 
