@@ -12,14 +12,6 @@ namespace UnityEngine
         public float inTangent;
         public float outTangent;
 
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
@@ -40,51 +32,8 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            if (keys != null)
-            {
-                foreach (Keyframe key in keys)
-                {
-                    AddKey(key);
-                }
-            }
+            m_Keys.AddRange(keys);
         }
-
-        // A copy, as in Unity; assign the array back to change the curve.
-        public Keyframe[] keys
-        {
-            get => m_Keys.ToArray();
-            set
-            {
-                m_Keys.Clear();
-                if (value != null)
-                {
-                    foreach (Keyframe key in value)
-                    {
-                        AddKey(key);
-                    }
-                }
-            }
-        }
-
-        public int length => m_Keys.Count;
-
-        // Keeps the keys sorted by time; returns the index, or -1 when a key already sits at that time.
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < m_Keys.Count && m_Keys[index].time == key.time)
-            {
-                return -1;
-            }
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 
         // Cubic Hermite between neighbouring keys; outside the keys the curve holds the first / last value.
         public float Evaluate(float time)
@@ -129,7 +78,7 @@ namespace UnityEngine
         {
             if (timeStart == timeEnd)
             {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
+                return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f));
             }
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, slope, slope), new Keyframe(timeEnd, valueEnd, slope, slope));
@@ -139,7 +88,7 @@ namespace UnityEngine
         {
             if (timeStart == timeEnd)
             {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
+                return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f));
             }
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }

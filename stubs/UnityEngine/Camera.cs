@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public int cullingMask = -1;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -36,14 +35,6 @@ namespace UnityEngine
             return new Ray(transform.position + direction * nearClipPlane, direction);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float tanHalf = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float x = (local.x / (local.z * tanHalf * aspect) + 1f) * 0.5f * Screen.width;
-            float y = (local.y / (local.z * tanHalf) + 1f) * 0.5f * Screen.height;
-            return new Vector3(x, y, local.z);
-        }
     }
 
     public static class Screen

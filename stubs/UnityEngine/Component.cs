@@ -174,9 +174,5 @@ namespace UnityEngine
                 c.Stop();
         }
 
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

@@ -47,8 +47,5 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
     }
 }

@@ -200,11 +200,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Host.SceneObjects().FindAll(go => go.tag == tag).ToArray();
-        }
-
         internal override void DestroyNow()
         {
             Host.DestroyGameObject(this);

@@ -78,20 +78,9 @@ namespace UnityEngine
             return keysDown.Contains(key);
         }
 
-        // A pressed key is held for the one frame it goes down.
-        public static bool GetKey(KeyCode key)
-        {
-            return keysDown.Contains(key);
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && buttonDown;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && buttonHeld;
         }
 
         // Touches: new ones begin, moved ones move, the rest stay; a released one ends for one frame, then goes.

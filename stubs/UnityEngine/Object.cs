@@ -47,11 +47,6 @@ namespace UnityEngine
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
-        public int GetInstanceID()
-        {
-            return GetHashCode();
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";

@@ -182,7 +182,6 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float skinWidth { get; set; } = 0.08f;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
 

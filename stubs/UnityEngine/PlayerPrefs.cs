@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static partial class PlayerPrefs
     {
-        static Dictionary<string, object> values;
+        static Dictionary<string, string> values;
         internal static string path;
 
         // The file: Host.SetPlayerPrefsPath, else $UNITY_PLAYERPREFS_PATH, else <temp>/unity-standin/playerprefs.json.
@@ -22,48 +22,28 @@ namespace UnityEngine
             }
         }
 
-        static Dictionary<string, object> Values
+        static Dictionary<string, string> Values
         {
             get
             {
-                if (values != null)
-                    return values;
-                values = new Dictionary<string, object>();
-                if (!File.Exists(FilePath))
-                    return values;
-                JsonData data = JsonMapper.ToObject(File.ReadAllText(FilePath));
-                foreach (string key in data.Keys)
-                {
-                    JsonData v = data[key];
-                    values[key] = v.IsString ? (object)(string)v : v.IsInt ? (object)(int)v : (float)(double)v;
-                }
+                if (values == null)
+                    values = File.Exists(FilePath) ? JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
                 return values;
             }
         }
 
-        static T Get<T>(string key, T defaultValue)
+        public static string GetString(string key, string defaultValue = "")
         {
-            return Values.TryGetValue(key, out object value) && value is T typed ? typed : defaultValue;
+            return Values.TryGetValue(key, out string value) ? value : defaultValue;
         }
 
-        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
-            JsonData data = new JsonData();
-            data.SetJsonType(JsonType.Object);
-            foreach (KeyValuePair<string, object> entry in Values)
-                data[entry.Key] = entry.Value is float f ? new JsonData((double)f) : new JsonData(entry.Value);
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
-            File.WriteAllText(FilePath, data.ToJson());
+            File.WriteAllText(FilePath, JsonMapper.ToJson(Values));
         }
 
         internal static void ResetState()

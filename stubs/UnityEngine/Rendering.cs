@@ -319,12 +319,6 @@ namespace UnityEngine
             return (int[])subMeshes[submesh].Clone();
         }
 
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            while (subMeshes.Count <= submesh)
-                subMeshes.Add(new int[0]);
-            subMeshes[submesh] = (int[])triangles.Clone();
-        }
     }
 
     public class MeshFilter : Component
