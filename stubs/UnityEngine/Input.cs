@@ -19,23 +19,14 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
     {
-        Return = 13,
         Escape = 27,
         Space = 32,
-        A = 97,
-        D = 100,
         I = 105,
-        S = 115,
-        W = 119,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276
+        DownArrow = 274
     }
 
     public class Gyroscope
@@ -59,10 +50,9 @@ namespace UnityEngine
         static readonly List<Touch> current = new List<Touch>();
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static Vector3 hostMouse;
-        static bool hostButton, buttonHeld, buttonDown;
+        static bool buttonHeld, buttonDown;
 
         public static int touchCount { get { return current.Count; } }
-        public static Touch[] touches { get { return current.ToArray(); } }
         public static Vector3 mousePosition { get; private set; }
         public static Gyroscope gyro { get; private set; } = new Gyroscope();
         public static Compass compass { get; private set; } = new Compass();
@@ -101,12 +91,12 @@ namespace UnityEngine
             foreach (KeyValuePair<int, Vector2> entry in hostTouches)
             {
                 if (!current.Exists(t => t.fingerId == entry.Key))
-                    current.Add(new Touch { fingerId = entry.Key, position = entry.Value, phase = TouchPhase.Began, tapCount = 1 });
+                    current.Add(new Touch { fingerId = entry.Key, position = entry.Value, phase = TouchPhase.Began });
             }
             keysDown.UnionWith(pressed);
             pressed.Clear();
             // Mouse simulation: the first touch is the mouse, its button held until the touch ends.
-            bool held = current.Count > 0 ? current[0].phase != TouchPhase.Ended : hostButton;
+            bool held = current.Count > 0 && current[0].phase != TouchPhase.Ended;
             if (current.Count > 0)
                 hostMouse = current[0].position;
             mousePosition = hostMouse;
@@ -128,7 +118,7 @@ namespace UnityEngine
             current.Clear();
             keysDown.Clear();
             hostMouse = mousePosition = Vector3.zero;
-            hostButton = buttonHeld = buttonDown = compensateSensors = false;
+            buttonHeld = buttonDown = compensateSensors = false;
             gyro = new Gyroscope();
             compass = new Compass();
         }
@@ -148,12 +138,6 @@ namespace UnityEngine
         internal static void PressKey(KeyCode key)
         {
             pressed.Add(key);
-        }
-
-        internal static void SetMouse(Vector3 position, bool buttonDown)
-        {
-            hostMouse = position;
-            hostButton = buttonDown;
         }
     }
 
@@ -176,13 +160,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             Input.PressKey(key);
-        }
-
-        /// <summary>Moves the mouse and holds or releases its left button (from the next frame; while fingers
-        /// touch the screen, the first one is the mouse).</summary>
-        public static void SetMouse(Vector3 position, bool buttonDown = false)
-        {
-            Input.SetMouse(position, buttonDown);
         }
 
         public static void SetGyro(Quaternion attitude, Vector3 rotationRateUnbiased)

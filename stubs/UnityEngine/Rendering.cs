@@ -486,12 +486,6 @@ namespace UnityEngine
             screenWidth = width;
             screenPixels = (Color[])pixels.Clone();
         }
-
-        /// <summary>Sets what a RenderTexture holds (bottom row first).</summary>
-        public static void SetPixels(RenderTexture texture, Color[] pixels)
-        {
-            texture.pixels = (Color[])pixels.Clone();
-        }
     }
 }
 
