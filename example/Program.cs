@@ -20,8 +20,8 @@ static class Program
         string prefs = Path.Combine(Path.GetTempPath(), "example-prefs-" + Guid.NewGuid() + ".json");
         Host.SetPlayerPrefsPath(prefs);
         Host.SetDeviceId("example-device");
-        // The phone held upright: the hero's camera will look level, along -z.
-        Host.SetGyro(Quaternion.Euler(-90f, 0f, 0f), Vector3.zero);
+        // The phone held upright: the hero's camera will look level, along +z.
+        Host.SetGyro(Quaternion.Euler(90f, 0f, 0f), Vector3.zero);
         Process server = StartServer();
         try
         {
@@ -122,13 +122,13 @@ static class Program
 
         item = new GameObject("Key");
         item.layer = 11;
-        item.transform.position = new Vector3(0f, 2f, -5f);
+        item.transform.position = new Vector3(0f, 2f, 5f);
         item.AddComponent<MeshRenderer>().material = new Material();
         item.AddComponent<BoxCollider>();
         Host.AddComponent<GetItemEventWithStoryCheck>(item, "eventSound", Clip("pickup", 0.5f), "firstGetSceneName", "Chapter1", "aniTime", 1f, "camDistance", 0.5f);
 
         GameObject zone = new GameObject("SoundZone");
-        zone.transform.position = new Vector3(0f, 1f, -9f);
+        zone.transform.position = new Vector3(0f, 1f, 9f);
         BoxCollider trigger = zone.AddComponent<BoxCollider>();
         trigger.size = new Vector3(4f, 2f, 4f);
         trigger.isTrigger = true;

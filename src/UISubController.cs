@@ -30,9 +30,14 @@ public class UISubController : Singleton_PrefabUI<UISubController>
         }
     }
 
+    // How long a message shown without a close of its own stays on screen: a plain choice.
+    const float MessageTime = 2.0f;
+
+    /// <summary>Shows a message that closes by itself after MessageTime.</summary>
     public void OpenWindow(SubType subType, string text)
     {
         OpenWindow(subType, text, 0.0f, 0);
+        CloseSubWindow(MessageTime, subType);
     }
 
     /// <summary>

@@ -181,6 +181,8 @@ public class EventTests : EngineTest
         TestScene.Tap(Centre);
         Assert.True(on.activeSelf);
         Assert.False(ani.gameObject.activeSelf);
+        Host.RunSeconds(2.5f);
+        Assert.False(Window("sub_Center").gameObject.activeSelf || Window("sub_Bottom").gameObject.activeSelf);
     }
 
     [Fact]

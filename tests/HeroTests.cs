@@ -9,12 +9,12 @@ public class HeroTests : EngineTest
 {
     static readonly Vector2 Low = new Vector2(640f, 200f), High = new Vector2(640f, 300f);
 
-    // A hero standing on the floor; a gyro attitude of -90 degrees about x levels its camera.
+    // A hero standing on the floor; a gyro attitude of 90 degrees about x (an upright phone) levels its camera.
     static HeroController Hero(bool joyStick = false)
     {
         TestScene.Floor();
         UserInfo.Instance.bIsJoyStick = joyStick;
-        Host.SetGyro(Quaternion.Euler(-90f, 0f, 0f), Vector3.zero);
+        Host.SetGyro(Quaternion.Euler(90f, 0f, 0f), Vector3.zero);
         HeroController hero = TestScene.Hero(new Vector3(0f, 3f, 0f));
         Host.RunFrames(3);
         return hero;
@@ -70,9 +70,11 @@ public class HeroTests : EngineTest
         HeroController hero = Hero();
         Transform camera = hero.mainCamera.transform;
         Assert.Equal(0f, camera.forward.y, 3);
-        Host.SetGyro(Quaternion.Euler(-60f, 0f, 0f), Vector3.zero);
+        Assert.Equal(1f, camera.up.y, 3);
+        Host.SetGyro(Quaternion.Euler(60f, 0f, 0f), Vector3.zero);
         Host.Frame();
         Assert.Equal(-0.5f, camera.forward.y, 3);
+        Assert.Equal(0.866f, camera.up.y, 3);
 
         UserInfo.Instance.bIsJoyStick = true;
         hero.ReSetRotation();
@@ -113,7 +115,7 @@ public class HeroTests : EngineTest
     {
         Host.RegisterScene("Next", () => { });
         Hero();
-        GameObject gate = Block("SceneGate", new Vector3(0f, 1f, -2f));
+        GameObject gate = Block("SceneGate", new Vector3(0f, 1f, 2f));
         gate.AddComponent<SceneGate>().SceneName = "Next";
         Host.RunFrames(2);
         Assert.Equal("", Host.ActiveScene);
@@ -130,7 +132,7 @@ public class HeroTests : EngineTest
         HeroController hero = Hero();
         if (trap)
         {
-            Block("Trap", new Vector3(0f, 1f, -2f));
+            Block("Trap", new Vector3(0f, 1f, 2f));
             TestScene.Drag(Low, High, 30);
         }
         else

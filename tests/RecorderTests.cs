@@ -17,11 +17,16 @@ public class RecorderTests : EngineTest
         Color.black, new Color(1f, 1f, 0f), Color.cyan, Color.magenta
     };
 
+    // A different screen image for each frame: the pixels shifted by the frame's number.
+    static Color[] ScreenImage(int frame)
+    {
+        return Pixels.Skip(frame).Concat(Pixels.Take(frame)).ToArray();
+    }
+
     [Fact]
     public void ImageRecorderWritesEachFrameOfTheScreenInTheChosenFormat()
     {
         Host.SetScreen(4, 2);
-        Host.SetScreenPixels(4, 2, Pixels);
         string dir = Path.Combine(Path.GetTempPath(), "recorder-" + Guid.NewGuid().ToString("N"));
         try
         {
@@ -31,18 +36,20 @@ public class RecorderTests : EngineTest
                 Assert.True(session.BeginRecording());
                 for (int i = 0; i < 3; i++)
                 {
+                    Host.SetScreenPixels(4, 2, ScreenImage(i));
                     Host.Frame();
                     session.RecordFrame();
                 }
                 string[] files = Directory.GetFiles(Path.Combine(dir, ext)).OrderBy(f => f).ToArray();
                 Assert.Equal(new[] { "shot_0000_4x2." + ext, "shot_0001_4x2." + ext, "shot_0002_4x2." + ext }, files.Select(Path.GetFileName));
-                foreach (string file in files)
+                for (int f = 0; f < files.Length; f++)
                 {
+                    string file = files[f];
                     float[] rgb = ext == "exr" ? ReadExr(File.ReadAllBytes(file)) : Decode(File.ReadAllBytes(file));
                     // Files run from the top row down. The colours' lumas differ, so JPEG is checked by luma.
                     for (int i = 0; i < 8; i++)
                     {
-                        Color want = Pixels[(1 - i / 4) * 4 + i % 4];
+                        Color want = ScreenImage(f)[(1 - i / 4) * 4 + i % 4];
                         Assert.True(Math.Abs(Luma(rgb[i * 3], rgb[i * 3 + 1], rgb[i * 3 + 2]) - Luma(want.r, want.g, want.b)) <= tolerance, file + " pixel " + i);
                     }
                 }

@@ -1,6 +1,6 @@
 // Stand-in for the game's web servers (version file, login test, packet handler), written from the scripts'
-// calls: a plain HTTP/1.1 server on 127.0.0.1 that computes every answer from the request, with the game's own
-// ciphers. Port: the first argument, else GAME_SERVER_PORT, else 8080 (0 picks a free one). Requests reach it
+// calls: a plain HTTP/1.1 server on 127.0.0.1 that computes the version file and packet answers from the request,
+// with the game's own ciphers; login_2.php answers "true" to every request, since the game's request carries no data. Port: the first argument, else GAME_SERVER_PORT, else 8080 (0 picks a free one). Requests reach it
 // through a proxy setting (http_proxy=http://127.0.0.1:PORT), so request lines may be in absolute form.
 using System;
 using System.Collections.Generic;
@@ -181,7 +181,7 @@ static class Program
 
         if (account == null)
         {
-            int next = accounts.Max(a => int.Parse((string)a["user_seq"])) + 1;
+            int next = accounts.Select(a => int.Parse((string)a["user_seq"])).DefaultIfEmpty(1000).Max() + 1;
             account = new JsonObject { ["user_seq"] = next.ToString(), ["mac_addr"] = macAddr, ["db_index"] = 1, ["black_time"] = "", ["device_block"] = 0 };
             accounts.Add(account);
         }

@@ -1,6 +1,6 @@
 // Small working replacement of Camera Path Creator (global namespace: CPC_CameraPath, CPC_Point, CPC_Visual,
-// CPC_EAfterLoop, CPC_ECurveType), written from the scripts' calls: the camera follows the points exactly as the
-// game's own CPC_HeroCtrl moves the hero along them.
+// CPC_EAfterLoop, CPC_ECurveType), written from the scripts' calls: the camera follows the points from first to
+// last as the game's own CPC_HeroCtrl moves the hero along them.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -51,13 +51,10 @@ public class CPC_CameraPath : MonoBehaviour
 {
     public bool useMainCamera = true;
     public Camera selectedCamera;
-    public bool lookAtTarget;
     public Transform target;
     public List<CPC_Point> points = new List<CPC_Point>();
+    // Its callers set it off; a path here plays only through PlayPath.
     public bool playOnAwake;
-    public float playOnAwakeTime = 10f;
-    public bool looped;
-    public CPC_EAfterLoop afterLoop;
 
     int currentWayPointIndex;
     float currentTimeInWayPoint;
@@ -71,8 +68,6 @@ public class CPC_CameraPath : MonoBehaviour
             point.rotationCurve = CPC_Point.Curve(point.curveTypeRotation);
             point.positionCurve = CPC_Point.Curve(point.curveTypePosition);
         }
-        if (playOnAwake)
-            PlayPath(playOnAwakeTime);
     }
 
     public void PlayPath(float time)
@@ -92,45 +87,28 @@ public class CPC_CameraPath : MonoBehaviour
     IEnumerator FollowPath(float time)
     {
         Camera cam = useMainCamera || selectedCamera == null ? Camera.main : selectedCamera;
-        if (lookAtTarget && target == null)
-        {
-            lookAtTarget = false;
-            Debug.LogError("No target selected to look at, defaulting to normal rotation");
-        }
-        timePerSegment = time / (looped ? points.Count : (points.Count - 1));
+        timePerSegment = time / (points.Count - 1);
         currentWayPointIndex = 0;
-        while (currentWayPointIndex < points.Count)
+        while (currentWayPointIndex < points.Count - 1)
         {
             currentTimeInWayPoint = 0;
             while (currentTimeInWayPoint < 1)
             {
                 currentTimeInWayPoint += Time.deltaTime / timePerSegment;
                 cam.transform.position = GetBezierPosition(currentWayPointIndex, currentTimeInWayPoint);
-                if (!lookAtTarget)
-                    cam.transform.rotation = GetLerpRotation(currentWayPointIndex, currentTimeInWayPoint);
-                else
-                    cam.transform.rotation = Quaternion.LookRotation((target.position - cam.transform.position).normalized);
+                cam.transform.rotation = GetLerpRotation(currentWayPointIndex, currentTimeInWayPoint);
                 yield return 0;
             }
             currentWayPointIndex++;
-            if (currentWayPointIndex == points.Count - 1 && !looped)
-                break;
-            else if (currentWayPointIndex == points.Count && afterLoop == CPC_EAfterLoop.START_AGAIN)
-                currentWayPointIndex = 0;
         }
         playing = false;
-    }
-
-    int GetNextIndex(int index)
-    {
-        return index == points.Count - 1 ? 0 : index + 1;
     }
 
     // The cubic Bezier from a point (through its next handle and the next point's previous handle) to the next point.
     Vector3 GetBezierPosition(int pointIndex, float time)
     {
         float t = points[pointIndex].positionCurve.Evaluate(time);
-        CPC_Point a = points[pointIndex], b = points[GetNextIndex(pointIndex)];
+        CPC_Point a = points[pointIndex], b = points[pointIndex + 1];
         Vector3 p1 = a.position + a.handlenext, p2 = b.position + b.handleprev;
         return Vector3.Lerp(
             Vector3.Lerp(Vector3.Lerp(a.position, p1, t), Vector3.Lerp(p1, p2, t), t),
@@ -140,7 +118,7 @@ public class CPC_CameraPath : MonoBehaviour
 
     Quaternion GetLerpRotation(int pointIndex, float time)
     {
-        return Quaternion.LerpUnclamped(points[pointIndex].rotation, points[GetNextIndex(pointIndex)].rotation,
+        return Quaternion.LerpUnclamped(points[pointIndex].rotation, points[pointIndex + 1].rotation,
             points[pointIndex].rotationCurve.Evaluate(time));
     }
 }

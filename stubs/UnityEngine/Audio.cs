@@ -8,13 +8,10 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 
@@ -25,17 +22,16 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool spatialize { get; set; }
         public bool spatializePostEffects { get; set; }
         public float dopplerLevel { get; set; } = 1f;
         public float spatialBlend { get; set; }
 
-        // Playing from Play until the clip's length has passed (for ever when looping), while active and enabled.
+        // Playing from Play until the clip's length has passed, while active and enabled.
         public bool isPlaying
         {
-            get { return playing && clip != null && isActiveAndEnabled && (loop || Time.time - startTime < clip.length); }
+            get { return playing && clip != null && isActiveAndEnabled && Time.time - startTime < clip.length; }
         }
 
         public void Play()

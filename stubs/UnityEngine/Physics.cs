@@ -475,6 +475,8 @@ namespace UnityEngine
             return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
         }
 
+        // A CharacterController counts as a body for collision messages here (Unity sends them only with a
+        // Rigidbody): the gates and traps rely on it.
         static bool HasBody(Collider c)
         {
             return c.GetComponentInParent<Rigidbody>() != null || c is CharacterController;

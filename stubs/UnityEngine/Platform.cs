@@ -123,7 +123,6 @@ namespace UnityEngine
             Host.OpenedUrls.Clear();
             Host.SoundsPlayed.Clear();
             Host.AnimatorTriggers.Clear();
-            Host.GuiLabels.Clear();
             AudioListener.volume = 1f;
         }
     }

@@ -451,7 +451,6 @@ namespace UnityEngine
     {
         public static void Label(Rect position, string text, GUIStyle style)
         {
-            Host.GuiLabels.Add(text);
         }
     }
 
@@ -475,8 +474,6 @@ namespace UnityEngine
 
         /// <summary>Every Animator.SetTrigger call, in order.</summary>
         public static readonly List<KeyValuePair<Animator, string>> AnimatorTriggers = new List<KeyValuePair<Animator, string>>();
-        /// <summary>The text of every GUI.Label call, in order.</summary>
-        public static readonly List<string> GuiLabels = new List<string>();
 
         /// <summary>Sets the screen's size and the image that Texture2D.ReadPixels reads when no RenderTexture is
         /// active (pixels row by row from the bottom row up, as Unity orders them).</summary>
