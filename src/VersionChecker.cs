@@ -440,6 +440,7 @@ public class VersionChecker : Singleton<VersionChecker>
         else
         {
             Singleton_PrefabUI<WaitIndicator>.instance.CloseWindow(true);
+            StartCoroutine("DownloadVersion");
         }
     }
 
@@ -549,6 +550,7 @@ public class VersionChecker : Singleton<VersionChecker>
     
     void valid_34566()
     {
+#if UNITY_ANDROID && !UNITY_EDITOR
         AndroidJavaClass klass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = klass.GetStatic<AndroidJavaObject>("currentActivity");
 
@@ -564,6 +566,7 @@ public class VersionChecker : Singleton<VersionChecker>
             text.Append(subtext);
             text.Append(subHash);
         }
+#endif
     }
 
     IEnumerator valid_29345(ResultDelegate dele = null)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 using System.Text;
+using System.Net;
 
 public class WebProtocol : MonoBehaviour
 {
@@ -117,7 +118,7 @@ public class WebProtocol : MonoBehaviour
         stringBuilder.Append("{\n");
         stringBuilder.AppendFormat("\"token\":\"{0}\",\n", EscapeJsonString(accessToken));
         stringBuilder.AppendFormat("\"user_seq\":\"{0}\",\n", EscapeJsonString(Singleton<AccountInfo>.Instance.Account.UID));
-        stringBuilder.AppendFormat("\"db_index\":\"{0}\",\n", 1);
+        stringBuilder.AppendFormat("\"db_index\":\"{0}\",\n", DBIndex);
         stringBuilder.AppendFormat("\"server_index\":\"{0}\",\n", ServerIndex);
 
         for (int iCount = 0; iCount < parameters.Count; iCount++)
@@ -179,14 +180,14 @@ public class WebProtocol : MonoBehaviour
             {
                 stringBuilder.Append(parameters[iCount].key);
                 stringBuilder.Append("=");
-                stringBuilder.Append(parameters[iCount].value);
+                stringBuilder.Append(WebUtility.UrlEncode(parameters[iCount].value));
                 if (iCount < parameters.Count - 1)
                 {
                     stringBuilder.Append("&");
                 }
             }
         }
-        stringBuilder.AppendFormat("&packet_type={0}", Type);
+        stringBuilder.AppendFormat("{0}packet_type={1}", parameters.Count > 0 ? "&" : "?", Type);
         stringBuilder.AppendFormat("&token={0}", accessToken);
 
         return stringBuilder.ToString();
@@ -376,6 +377,8 @@ public class WebProtocol : MonoBehaviour
         using (WWW www = new WWW(url, Form))
         {
             yield return www;
+
+            result(www.error != null, www.error == null ? www.text : www.error);
         }
     }
 
@@ -486,7 +489,7 @@ public class WebProtocol : MonoBehaviour
                 queryString += "&";
             }
 
-            queryString += header.Key + "=" + header.Value;
+            queryString += header.Key + "=" + WebUtility.UrlEncode(header.Value);
         }
 
         for (int i = 0; i < values.Count; ++i)
@@ -496,7 +499,7 @@ public class WebProtocol : MonoBehaviour
                 queryString += "&";
             }
 
-            queryString += "key=" + values[i];
+            queryString += "key=" + WebUtility.UrlEncode(values[i]);
         }
 
         string newUrl = url;
@@ -549,7 +552,7 @@ public class WebProtocol : MonoBehaviour
                 queryString += "&";
             }
 
-            queryString += header.Key + "=" + header.Value;
+            queryString += header.Key + "=" + WebUtility.UrlEncode(header.Value);
         }
 
         foreach (KeyValuePair<string, string> parameter in parameters)
@@ -559,7 +562,7 @@ public class WebProtocol : MonoBehaviour
                 queryString += "&";
             }
 
-            queryString += parameter.Key + "=" + parameter.Value;
+            queryString += parameter.Key + "=" + WebUtility.UrlEncode(parameter.Value);
         }
 
         string newUrl = url;

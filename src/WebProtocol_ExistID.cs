@@ -59,7 +59,7 @@ public class WebProtocol_ExistID : WebProtocol
         }
 
         ErrorCode = GetResultToJsonData(result, out JsonData_Ack);
-        if (result.Equals(1218))
+        if (ErrorCode == 1218)
         {
             return 1218;
         }
@@ -160,7 +160,7 @@ public class WebProtocol_ExistID : WebProtocol
 
             AccountInfo.UniqueIdentifier = data["mac_addr"].Value;
 
-			if(sServerData.Nickname.Equals(string.Empty))
+			if(!sServerData.Nickname.Equals(string.Empty))
 			{
                 Debug.LogError("UserNickName = " + sServerData.Nickname);
 				EncryptedPlayerPrefs.SetString("UserNickName", sServerData.Nickname);

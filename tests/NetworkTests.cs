@@ -63,6 +63,11 @@ public class NetworkTests : EngineTest, IClassFixture<GameServerFixture>
         void Done() { calls++; }
     }
 
+    class ExistIDProbe : WebProtocol_ExistID
+    {
+        public int Answer(string result) { return Ack(false, result); }
+    }
+
     static Receiver CheckVersion()
     {
         Receiver target = new GameObject("Target").AddComponent<Receiver>();
@@ -105,14 +110,16 @@ public class NetworkTests : EngineTest, IClassFixture<GameServerFixture>
         Assert.Equal("a4kiT73Ctd/IOeFzYTYrORw7", Singleton<VersionChecker>.Instance.pkey);
 
         WaitIndicator indicator = Singleton_PrefabUI<WaitIndicator>.instance;
+        Receiver target = null;
         ServerDown(() =>
         {
-            Receiver target = new GameObject("Target").AddComponent<Receiver>();
+            target = new GameObject("Target").AddComponent<Receiver>();
             Singleton<VersionChecker>.Instance.StartChecker(target.gameObject, "Done");
             Assert.True(Host.RunUntil(() => !indicator.gameObject.activeSelf));
             Host.RunFrames(3);
             Assert.Equal(0, target.calls);
         });
+        Assert.True(Host.RunUntil(() => target.calls > 0));
     }
 
     [Fact]
@@ -138,9 +145,13 @@ public class NetworkTests : EngineTest, IClassFixture<GameServerFixture>
         Assert.Equal("device-1001", Singleton<AccountInfo>.Instance.Account.MemberID);
         Assert.Equal(2, WebProtocol.DBIndex);
         Assert.Equal("Ranger Selrovia", known.serverList[0].Nickname + " " + known.serverList[0].ServerName);
+        Assert.Equal("Ranger", EncryptedPlayerPrefs.GetString("UserNickName", ""));
 
         WebProtocol_ExistID unknown = Send<WebProtocol_ExistID>(p => p.uniqueID = "device-unknown");
         Assert.Equal(WebProtocol_ExistID.EMacCheckState.NoneID, unknown.MacState);
+
+        Assert.Equal(1218, new GameObject("Probe").AddComponent<ExistIDProbe>().Answer("{\"result\":1218}"));
+        Assert.DoesNotContain("Warning: <ProtocolLog> -Ack- Error( true )\n1218", Host.Logs);
     }
 
     [Fact]
@@ -151,7 +162,7 @@ public class NetworkTests : EngineTest, IClassFixture<GameServerFixture>
         Assert.Equal(Auth.FailedReason.None, made.reason);
         Assert.NotEqual("", Singleton<AccountInfo>.Instance.Account.UID);
         Assert.Equal("Newcomer", EncryptedPlayerPrefs.GetString("UserNickName", ""));
-        Assert.Matches("&token=[0-9A-F]{32}$", WebProtocol.MakeUrl("1", new List<WebProtocol.Parameter>()));
+        Assert.Matches("packet_handler.php\\?packet_type=1&token=[0-9A-F]{32}$", WebProtocol.MakeUrl("1", new List<WebProtocol.Parameter>()));
         Assert.InRange((Singleton<AccountInfo>.Instance.serverTime - DateTime.Now).TotalMinutes, -1, 1);
 
         Assert.Equal(Auth.FailedReason.ExistNickName, Create("device-other", "Newcomer").reason);
@@ -183,7 +194,7 @@ public class NetworkTests : EngineTest, IClassFixture<GameServerFixture>
     {
         WebProtocol.url2 = "game-server.example:8080";
         List<WebProtocol.Parameter> parameters = new List<WebProtocol.Parameter> { new WebProtocol.Parameter("a", "1"), new WebProtocol.Parameter("b", "say \"hi\"") };
-        Assert.StartsWith("http://game-server.example:8080/packet_handler.php?a=1&b=say \"hi\"&packet_type=84&token=", WebProtocol.MakeUrl("84", parameters));
+        Assert.StartsWith("http://game-server.example:8080/packet_handler.php?a=1&b=say+%22hi%22&packet_type=84&token=", WebProtocol.MakeUrl("84", parameters));
         JSONNode data = JSON.Parse(WebProtocol.DecryptData(WebProtocol.MakeEncyptedData(parameters)));
         Assert.Equal("say \"hi\"", data["b"].Value);
 
