@@ -58,7 +58,7 @@ public class AnimateTiledTexture : MonoBehaviour
     {
         if (_isPlaying)
         {
-            StopCoroutine("updateTiling");
+            StopAllCoroutines();
             _isPlaying = false;
         }
 
@@ -80,8 +80,9 @@ public class AnimateTiledTexture : MonoBehaviour
             OldColor = AnimColor[AnimColorCount];
         }
 
-        // Playback starts at index m_uvTileX, which is row 1 of the grid, not frame 0.
-        _index = m_uvTileX;
+        // Playback starts at index m_uvTileX, which is row 1 of the grid, not frame 0. A single row
+        // has no row 1, so it starts at 0.
+        _index = m_uvTileY > 1 ? m_uvTileX : 0;
         StartCoroutine(updateTiling());
         StartCoroutine(ObjectLife());
 
@@ -234,7 +235,7 @@ public class AnimateTiledTexture : MonoBehaviour
 
     private IEnumerator ApplyAnimColor()
     {
-        if (AnimColor.Length > 1)
+        if (AnimColor.Length > 0)
         {
             // Each colour gets an equal share, for example 3 colours over 1.5 s gives 0.5 s each.
             TempAnimColorTime = AnimColorTime / AnimColor.Length;
@@ -338,14 +339,15 @@ public class AnimateTiledTexture : MonoBehaviour
         transform.LookAt(target);
         if (AnimRotatePerSecond > 0)
         {
-            // The spin builds by AnimRotateValue every 0.01 s tick and wraps to 0 past 360.
+            // The spin builds by AnimRotateValue every 0.01 s tick and wraps to 0 past 3600, which
+            // the 0.1 scale below turns into one full turn.
             BillBoardRotate.z += AnimRotateValue;
-            if (BillBoardRotate.z > 360)
+            if (BillBoardRotate.z > 3600)
             {
                 BillBoardRotate.z = 0;
             }
 
-            transform.Rotate(transform.forward, BillBoardRotate.z * 0.1f);
+            transform.Rotate(transform.forward, BillBoardRotate.z * 0.1f, Space.World);
         }
         else
         {
@@ -364,15 +366,15 @@ public class AnimateTiledTexture : MonoBehaviour
 
             if (AnimRotateAxis == ERotateAxis.Forward)
             {
-                transform.Rotate(transform.forward, AnimRotateValue * 0.1f);
+                transform.Rotate(transform.forward, AnimRotateValue * 0.1f, Space.World);
             }
             else if (AnimRotateAxis == ERotateAxis.Up)
             {
-                transform.Rotate(transform.up, AnimRotateValue * 0.1f);
+                transform.Rotate(transform.up, AnimRotateValue * 0.1f, Space.World);
             }
             else
             {
-                transform.Rotate(transform.right, AnimRotateValue * 0.1f);
+                transform.Rotate(transform.right, AnimRotateValue * 0.1f, Space.World);
             }
 
             // AnimRotatePerSecond is ticks per second, each turning AnimRotateValue * 0.1 degrees.

@@ -28,6 +28,7 @@ public class EF_Billboard : MonoBehaviour
     public Vector2 RandomRotZ;
 
     private bool bBarstate;
+    private bool bMirrorstate;
     private Vector3 YRot;
     private Animation ani;
 
@@ -41,9 +42,10 @@ public class EF_Billboard : MonoBehaviour
         rotate.x = Random.Range(RandomRotX.x, RandomRotX.y);
         rotate.y = Random.Range(RandomRotY.x, RandomRotY.y);
         rotate.z = Random.Range(RandomRotZ.x, RandomRotZ.y);
-        if (Mirror)
+        if (Mirror && !bMirrorstate)
         {
-            // Mirroring negates every scale axis.
+            // Mirroring negates every scale axis, once per component lifetime like Bar below.
+            bMirrorstate = true;
             transform.localScale = transform.localScale * -1f;
         }
 

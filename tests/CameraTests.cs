@@ -190,6 +190,9 @@ public class CameraTests : EngineTest
             return Host.AddComponent<EF_Billboard>(go, "Axis", axis).transform;
         }
         Transform all = Board(Axis.ALL), x = Board(Axis.X), y = Board(Axis.Y), z = Board(Axis.Z), localY = Board(Axis.LocalY), bar = Board(Axis.Bar);
+        GameObject mirror = Go("Mirror", pos);
+        Rend(mirror);
+        Host.AddComponent<EF_Billboard>(mirror, "Mirror", true);
         Transform billboard = Host.AddComponent<Billboard>(Go("Billboard", pos)).transform;
         Transform map = Host.AddComponent<BillboardMap>(Go("Map", pos), "cameraToLookAt", cam).transform;
         Transform followed = Go("Followed", new Vector3(1, 2, 3)).transform;
@@ -210,6 +213,11 @@ public class CameraTests : EngineTest
         Singleton<UserInfo>.Instance.bIsJoyStick = true;
         Host.Frame();
         Near(cam.transform.right, billboard.forward);
+
+        // A pooled mirrored effect stays mirrored when it is enabled again.
+        mirror.SetActive(false);
+        mirror.SetActive(true);
+        Near(-Vector3.one, mirror.transform.localScale);
     }
 
     [Fact]
@@ -224,8 +232,16 @@ public class CameraTests : EngineTest
             "AnimPositionSecond", 2f, "AnimMaxPosition", Vector3.up, "AnimPositionOneshot", true,
             "AnimRotatePerSecond", 10f, "AnimRotateValue", 10f, "DisableObjTime", 1.5f);
         GameObject board = Go("Board", new Vector3(3, 0, 0));
-        Rend(board);
-        Host.AddComponent<AnimateTiledTexture>(board, "BillboardAxis", AnimateTiledTexture.EBillboard_type.ALL);
+        Renderer boardR = Rend(board);
+        // These spin 10 degrees a tick about their facing (the billboard tinted by its one colour) until
+        // their flipbook plays once, 4 ticks.
+        Host.AddComponent<AnimateTiledTexture>(board, "BillboardAxis", AnimateTiledTexture.EBillboard_type.ALL,
+            "AnimRotatePerSecond", 1f, "AnimRotateValue", 100f, "AnimColor", new[] { Color.green }, "AnimColorTime", 1f);
+        GameObject spin = Go("Spin", Vector3.zero);
+        Rend(spin);
+        spin.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Host.AddComponent<AnimateTiledTexture>(spin, "AnimRotateAxis", AnimateTiledTexture.ERotateAxis.Forward,
+            "AnimRotatePerSecond", 10f, "AnimRotateValue", 100f);
 
         // Ticks at 0, 0.1 ... 0.5 s: the sixth frame is index 3 (0.5, 0.5), scrolled from 0.5 by 6 x 0.05.
         Host.RunFrames(5, 0.1f);
@@ -235,6 +251,9 @@ public class CameraTests : EngineTest
         Near(new Vector3(0, 0.4f, 0), fx.transform.localPosition);
         Assert.InRange(fx.transform.eulerAngles.y, 5.99f, 6.01f);
         Near((cam.transform.position - board.transform.position).normalized, board.transform.forward);
+        Near(Quaternion.LookRotation(cam.transform.position - board.transform.position) * Quaternion.Euler(0, 0, 40), board.transform.rotation);
+        Assert.Equal(Color.green, boardR.material.GetColor("_TintColor"));
+        Near(Quaternion.Euler(0, 90, 40), spin.transform.rotation);
 
         Host.RunFrames(7, 0.1f);
         Assert.Equal(Color.blue, r.material.GetColor("_TintColor"));
@@ -412,12 +431,12 @@ public class CameraTests : EngineTest
         Assert.Equal(2, calls);
     }
 
-    static List<Vector2> Flipbook(Play type, int frames, out Renderer r)
+    static List<Vector2> Flipbook(Play type, int frames, out Renderer r, int rows = 2)
     {
         Host.Reset();
         GameObject go = new GameObject("Flipbook");
         r = Rend(go);
-        Host.AddComponent<AnimateTiledTexture>(go, "PlayType", type);
+        Host.AddComponent<AnimateTiledTexture>(go, "PlayType", type, "m_uvTileY", rows);
         List<Vector2> offsets = new List<Vector2> { r.material.GetTextureOffset("_MainTex") };
         for (int i = 0; i < frames; i++)
         {
@@ -436,6 +455,12 @@ public class CameraTests : EngineTest
         Assert.Equal(new Vector2(0.5f, 0.5f), once.material.GetTextureScale("_MainTex"));
         Assert.Equal(new[] { a, b, c, d, a, b, c, d, a }, Flipbook(Play.Loop, 8, out Renderer loop));
         Assert.True(loop.enabled);
+        // Playing again restarts the flipbook alone, one frame a tick.
+        loop.GetComponent<AnimateTiledTexture>().Play();
+        Host.Frame(0.1f);
+        Assert.Equal(b, loop.material.GetTextureOffset("_MainTex"));
+        // A single row played once shows each of its frames.
+        Assert.Equal(new[] { c, d, c }, Flipbook(Play.Once, 2, out _, 1));
     }
 
     [Fact]
