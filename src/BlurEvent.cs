@@ -53,7 +53,7 @@ public class BlurEvent : MonoBehaviour {
         while (this.gameObject.activeSelf) {
             // The value falls from 1 to 0. For example, with blurDelay 2 and 0.5 s elapsed: 1.5 /
             // 2 = 0.75, downsample 1.
-            clampVal = Mathf.Clamp((EndTime - Time.time) / blurDelay, 0.0f, 1.0f);
+            clampVal = blurDelay > 0.0f ? Mathf.Clamp((EndTime - Time.time) / blurDelay, 0.0f, 1.0f) : 0.0f;
 
             blur.interpolation = clampVal;
             blur.downsample = (int)(clampVal * 2);

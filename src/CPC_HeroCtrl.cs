@@ -46,6 +46,9 @@ public class CPC_HeroCtrl : MonoBehaviour {
             if (point.curveTypePosition == CPC_ECurveType.Linear)
                 point.positionCurve = AnimationCurve.Linear(0, 0, 1, 1);
         }
+
+        if (playOnAwake)
+            PlayPath(playOnAwakeTime);
     }
 
     public void SetZeroWayPoint(Transform tr) {

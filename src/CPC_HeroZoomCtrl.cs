@@ -51,7 +51,7 @@ public class CPC_HeroZoomCtrl : MonoBehaviour {
     }
 
     public void ReversPlayZoomAction(DefaultDelegate inDel = null) {
-        if (heroPath.target == null && heroPath.points.Count <= 0) {
+        if (heroPath.target == null || heroPath.points.Count < 2) {
             return;
         }
         var beforePoint = heroPath.points[0];

@@ -40,9 +40,11 @@ public class CamPosEvent : MonoBehaviour {
     void OnTriggerExit(Collider col) {
         if (ReturnTagChecker(col.tag)) {
             Debug.Log("TriggerExit");
-            StopAllCoroutines();
+            if (target != null) {
+                StopAllCoroutines();
 
-            StartCoroutine(EndedCameraPosPlay());
+                StartCoroutine(EndedCameraPosPlay());
+            }
         }
     }
 

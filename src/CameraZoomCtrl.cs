@@ -41,9 +41,6 @@ public class CameraZoomCtrl : MonoBehaviour {
         if(cameraPath == null) {
             cameraPath = this.gameObject.AddComponent<CPC_CameraPath>();
         }
-        else {
-            cameraPath = this.gameObject.GetComponent<CPC_CameraPath>();
-        }
 
         // An assigned camera overrides the path's main-camera default.
         if (mainCaemra != null) {
@@ -76,11 +73,12 @@ public class CameraZoomCtrl : MonoBehaviour {
         }
 
         cameraPath.target = target;
-        // The points are rebuilt on every call. The start is the main camera's current pose and
+        // The points are rebuilt on every call. The start is the moved camera's current pose and
         // the end is target's pose, so target must be set.
         cameraPath.points.Clear();
 
-        cameraPath.points.Add(new CPC_Point(Camera.main.transform.position, Camera.main.transform.rotation));
+        Camera cam = mainCaemra != null ? mainCaemra : Camera.main;
+        cameraPath.points.Add(new CPC_Point(cam.transform.position, cam.transform.rotation));
         cameraPath.points.Add(new CPC_Point(target.position, target.rotation));
 
         // A new call replaces any pending delegate, because only one is stored per component.
@@ -92,7 +90,7 @@ public class CameraZoomCtrl : MonoBehaviour {
     }
 
     public void ReversePlayZoomAction(DefaultDelegate inDel = null) {
-        if (cameraPath.target == null && cameraPath.points.Count <= 0) {
+        if (cameraPath.target == null || cameraPath.points.Count < 2) {
             return;
         }
         
@@ -100,7 +98,8 @@ public class CameraZoomCtrl : MonoBehaviour {
         // becomes the end. This returns the camera to where the last forward zoom began, which
         // needs the two points that PlayZoomAction adds.
         CPC_Point CamPos = cameraPath.points[0];
-        cameraPath.points[0] = new CPC_Point(Camera.main.transform.position, Camera.main.transform.rotation);
+        Camera cam = mainCaemra != null ? mainCaemra : Camera.main;
+        cameraPath.points[0] = new CPC_Point(cam.transform.position, cam.transform.rotation);
         cameraPath.points[1] = CamPos;
 
         endedDel = inDel;

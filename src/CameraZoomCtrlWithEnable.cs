@@ -45,10 +45,12 @@ public class CameraZoomCtrlWithEnable : MonoBehaviour {
                 }
             }
 
-            // For the reverse hero zoom, joystick mode uses only heroZoomCtrl_H.
             if (Singleton<UserInfo>.Instance.bIsJoyStick) {
                 if (heroZoomCtrl_H != null) {
                     heroZoomCtrl_H.ReversPlayZoomAction(InDel);
+                }
+                else if (heroZoomCtrl != null) {
+                    heroZoomCtrl.ReversPlayZoomAction(InDel);
                 }
             }
             else {

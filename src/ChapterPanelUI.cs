@@ -13,12 +13,12 @@ public class ChapterPanelUI : MonoBehaviour {
         ScrollPageUI = null;
     }
     /// <summary>
-    /// Always opens on the one-page view, whatever bUIScroll holds.
+    /// Opens on the view that bUIScroll holds.
     /// </summary>
     void OnEnable()
     {
         Debug.Log(UserInfo.Instance.UserData.bUIScroll);
-        SelectView(false);    
+        SelectView(UserInfo.Instance.UserData.bUIScroll);    
     }
 
     void Update()

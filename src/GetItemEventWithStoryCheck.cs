@@ -209,7 +209,7 @@ public class GetItemEventWithStoryCheck : BaseEvent
 		{
 			for (int i = 0; i < GetSceneName.Length; i++)
 			{
-				if (Singleton<UserInfo>.Instance.NextChapterObjName.Equals(GetSceneName[i]))
+				if (string.Equals(Singleton<UserInfo>.Instance.NextChapterObjName, GetSceneName[i]))
 				{
 					base.TouchEvent();
 

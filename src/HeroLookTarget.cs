@@ -79,12 +79,12 @@ public class HeroLookTarget : MonoBehaviour
 			mag = dir.magnitude;
 			Quaternion lookRot = Quaternion.LookRotation(dir);
 
-			heroRot.y = lookRot.y;
-			camRot.x = lookRot.x;
+			heroRot = Quaternion.Euler(0.0f, lookRot.eulerAngles.y, 0.0f);
+			camRot = Quaternion.Euler(lookRot.eulerAngles.x, 0.0f, 0.0f);
 
 			// Slerps from the current rotation each frame with a smoothstepped t, so the motion
-			// eases and lands on lookRot when t reaches 1.
-			target.rotation = Quaternion.Slerp(target.transform.rotation, lookRot, Mathf.SmoothStep(0.0f, 1.0f, t));
+			// eases and lands on heroRot and camRot when t reaches 1.
+			target.rotation = Quaternion.Slerp(target.transform.rotation, heroRot, Mathf.SmoothStep(0.0f, 1.0f, t));
 			Camera.main.transform.localRotation = Quaternion.Slerp(Camera.main.transform.localRotation, camRot, Mathf.SmoothStep(0.0f, 1.0f, t));
 
 			if(bIsZoomIn)

@@ -222,8 +222,8 @@ public class ZoomHandEventWithStoryCheckTarget : MonoBehaviour {
             }
             else
             {
-                // bisPinch is left unchanged here, unlike the no-hit branch.
                 Singleton<EventMgr>.Instance.OffSetIcon(this.gameObject);
+                bisPinch = false;
             }
         }
         else

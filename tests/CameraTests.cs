@@ -92,6 +92,9 @@ public class CameraTests : EngineTest
             "reverseActiveObjs", new[] { hidden }, "reverseDisableObjs", new[] { shown });
         Host.Frame();
         Quaternion look = hero.mainCamera.transform.rotation;
+        // The path's target set, as a scene may hold it, before any forward zoom: reverse waits.
+        zoom.heroPath.target = near;
+        zoom.ReversPlayZoomAction();
 
         go.SetActive(true);
         Assert.False(hero.bIsMove);
@@ -158,6 +161,13 @@ public class CameraTests : EngineTest
         Assert.True(Host.RunUntil(() => hero.bIsRot));
         Near(Vector3.forward, hero.transform.forward);
         Near((at.position - cam.transform.position).normalized, cam.transform.forward);
+
+        // A target up and to the side: the hero only turns, the camera takes the pitch.
+        look = Host.AddComponent<HeroLookTarget>(Go("High", hero.transform.position + new Vector3(5, 5, 0)), "speed", 1f, "bIsZoomIn", true, "zoomFactor", 60f);
+        look.enabled = true;
+        Host.RunSeconds(1.1f);
+        Near(Vector3.right, hero.transform.forward);
+        Near(new Vector3(1, 1, 0).normalized, cam.transform.forward);
     }
 
     [Fact]
@@ -410,6 +420,16 @@ public class CameraTests : EngineTest
         Host.RunSeconds(2.1f);
         Assert.Equal(Vector3.zero, cam.transform.position);
         Assert.Equal(2, calls);
+
+        // A path on another object with its target already set: reverse waits for a forward zoom.
+        CPC_CameraPath path = new GameObject("Path").AddComponent<CPC_CameraPath>();
+        path.target = target;
+        zoom = Host.AddComponent<CameraZoomCtrl>(new GameObject("Zoom2"), "target", target, "zoomTime", 1f, "cameraPath", path);
+        zoom.ReversePlayZoomAction(() => calls++);
+        zoom.PlayZoomAction(() => calls++);
+        Host.RunSeconds(1.1f);
+        Assert.Equal(new Vector3(0, 0, 8), cam.transform.position);
+        Assert.Equal(3, calls);
     }
 
     static List<Vector2> Flipbook(Play type, int frames, out Renderer r)

@@ -350,6 +350,11 @@ public class EventTests : EngineTest
         Assert.Equal("e_Pinch", Icon(awake));
         Assert.Null(Icon(inert));
         Assert.Equal(1, inert.gameObject.layer);
+
+        // A stage name of null matches no listed name.
+        Stage(null);
+        Mgr.StartTouchEvent(unlisted.gameObject);
+        Assert.Single(UserInfo.Instance.UserData.listItem);
     }
 
     [Fact]
