@@ -107,6 +107,7 @@ public class FakeHelpVoice : Singleton<FakeHelpVoice> {
                     audioSource.Play();
                     Debug.LogWarning(audioSource.clip.length);
                     yield return new WaitForSeconds(audioSource.clip.length);
+                    bIsFirst = true;
                 }
             }
             else

@@ -146,8 +146,6 @@ public class FootStepPlayer : MonoBehaviour
         var vol = Random.Range(minVol, maxVol);
         var newFootSteps = dbManager.GetFootStep(currentGroundInfo.collider, currentGroundInfo.point);
 
-        distanceBetweenSteps = 1f;
-
         // A null clip plays nothing and leaves the source as it was.
         if (newFootSteps)
         {
@@ -164,7 +162,7 @@ public class FootStepPlayer : MonoBehaviour
             Gizmos.DrawWireSphere(transform.position + Vector3.up * groundCheckHeight, groundCheckRadius);
             Gizmos.color = Color.cyan;
             Gizmos.DrawRay(transform.position + Vector3.up * groundCheckHeight,
-                Vector3.down * (groundCheckDistance * groundCheckRadius));
+                Vector3.down * (groundCheckHeight + groundCheckDistance));
         }
     }
 
@@ -172,11 +170,11 @@ public class FootStepPlayer : MonoBehaviour
     {
         previouslyGrounded = IsGrounded;
 
-        // The ray starts groundCheckHeight above the pivot and runs groundCheckDistance down. With
-        // the defaults it only covers 0.5 to 0.2 above the pivot. A miss leaves currentGroundInfo
-        // with no collider.
+        // The ray starts groundCheckHeight above the pivot and runs down to groundCheckDistance
+        // below it. With the defaults it covers 0.5 above to 0.3 below the pivot. A miss leaves
+        // currentGroundInfo with no collider.
         var ray2 = new Ray(thisTransform.position + Vector3.up * groundCheckHeight, Vector3.down);
-        if (Physics.Raycast(ray2, out currentGroundInfo, groundCheckDistance, groundMask))
+        if (Physics.Raycast(ray2, out currentGroundInfo, groundCheckHeight + groundCheckDistance, groundMask))
         {
             IsGrounded = true;
         }

@@ -17,6 +17,7 @@ public class GooOncePlayer : MonoBehaviour
 
     private bool oncePlay;
     private ResonanceAudioSource vrAudio;
+    private Coroutine coPlayer;
 
     private void Awake()
     {
@@ -55,13 +56,15 @@ public class GooOncePlayer : MonoBehaviour
         idx = 0;
         bIsPlaying = true;
         oncePlay = true;
-        StartCoroutine(Player());
+        coPlayer = StartCoroutine(Player());
     }
 
     public void VRAudioStop()
     {
         bIsPlaying = false;
         idx = 0;
+        if (coPlayer != null)
+            StopCoroutine(coPlayer);
 
         if (vrAudio.audioSource.isPlaying)
             vrAudio.audioSource.Stop();

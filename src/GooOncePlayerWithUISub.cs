@@ -39,6 +39,7 @@ public class GooOncePlayerWithUISub : MonoBehaviour
 
     private bool oncePlay;
     private ResonanceAudioSource vrAudio;
+    private Coroutine coPlayer;
 
     private BookProCustom bookObj;
     [SerializeField]
@@ -105,11 +106,19 @@ public class GooOncePlayerWithUISub : MonoBehaviour
         idx = 0;
         oncePlay = true;
         bIsPlaying = true;
-        StartCoroutine(Player());
+        coPlayer = StartCoroutine(Player());
     }
 
+    /// <summary>
+    /// Ends the sequence at once; the subtitle of the clip that was playing closes as the sequence
+    /// would have closed it, and the book is not turned back.
+    /// </summary>
     public void VRAudioStop()
     {
+        if (coPlayer != null)
+            StopCoroutine(coPlayer);
+        if (coPlayer != null && bIsPlaying && !string.IsNullOrEmpty(audios[idx].text))
+            Singleton_PrefabUI<UISubController>.instance.CloseSubWindow(audios[idx].removeTime, audios[idx].subType);
         bIsPlaying = false;
         idx = 0;
         vrAudio.audioSource.Stop();

@@ -154,12 +154,14 @@ public class GooSoundBase : MonoBehaviour
 
     /// <summary>
     /// End objects are applied on every call, even when nothing was playing. AllStopSounds calls
-    /// this on every registered sound.
+    /// this on every registered sound. The player and fade coroutines end here too, so a later
+    /// PlayVRSound runs alone.
     /// </summary>
     public void StopSound()
     {
         bIsPlaying = false;
         audioIndex = 0;
+        StopAllCoroutines();
         if (vrAudio != null)
         {
             vrAudio.audioSource.Stop();

@@ -32,6 +32,7 @@ public class GooSoundFadaIn : GooSoundBase
     {
         // Zeroed before the first Play, so the clip starts silent.
         VRAudio.audioSource.volume = 0f;
+        bool bIsFadeIn = false;
 
         while (bIsPlaying)
         {
@@ -40,10 +41,10 @@ public class GooSoundFadaIn : GooSoundBase
                 VRAudio.audioSource.clip = Audios[AudioIndex];
                 VRAudio.audioSource.Play();
 
-                // The fade starts only on index 0. If the first entry is null, no fade runs and
-                // the volume stays at 0.
-                if (AudioIndex == 0)
+                // The fade starts only on the first clip played; null entries before it are skipped.
+                if (!bIsFadeIn)
                 {
+                    bIsFadeIn = true;
                     StartCoroutine(FadeInFun(fadeTime));
                 }
                 yield return YieldInstructionCache.WaitForSeconds(Audios[AudioIndex].length);

@@ -137,9 +137,11 @@ public class GooSoundManager : Singleton<GooSoundManager>
             }
         }
 
-        listGooSounds.Clear();
+        if (listGooSounds != null)
+            listGooSounds.Clear();
         listGooSounds = null;
-        listGooOneSounds.Clear();
+        if (listGooOneSounds != null)
+            listGooOneSounds.Clear();
         listGooOneSounds = null;
     }
 

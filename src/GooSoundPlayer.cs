@@ -17,6 +17,7 @@ public class GooSoundPlayer : MonoBehaviour
     private AudioClip[] audios;
 
     private ResonanceAudioSource vrAudio;
+    private Coroutine coPlayer;
 
     private void Awake()
     {
@@ -45,16 +46,18 @@ public class GooSoundPlayer : MonoBehaviour
 
         idx = 0;
         bIsPlaying = true;
-        StartCoroutine(Player());
+        coPlayer = StartCoroutine(Player());
     }
 
     /// <summary>
-    /// The loop notices the cleared flag only after the current clip wait ends.
+    /// Ends the loop at once, even during a clip wait, so a later VRAudioPlay starts afresh.
     /// </summary>
     public void VRAudioStop()
     {
         bIsPlaying = false;
         idx = 0;
+        if (coPlayer != null)
+            StopCoroutine(coPlayer);
 
         if (vrAudio.audioSource.isPlaying)
             vrAudio.audioSource.Stop();
@@ -76,7 +79,7 @@ public class GooSoundPlayer : MonoBehaviour
             yield break;
         }
 
-        // Runs only while bIsPlaying is set, so VRAudioStop ends it at the next check.
+        // Runs only while bIsPlaying is set.
         while (bIsPlaying)
         {
             if (audios[idx] != null)

@@ -13,6 +13,7 @@ public class GooSoundTriggerOnce : MonoBehaviour
     private int idx;
 
     private ResonanceAudioSource vrAudio;
+    private Coroutine coPlayer;
 
     [SerializeField]
     private AudioClip[] triggerAudios;
@@ -45,7 +46,10 @@ public class GooSoundTriggerOnce : MonoBehaviour
         {
             idx = 0;
             bIsPlaying = true;
-            StartCoroutine(PlayAudios());
+            // A run still waiting on a clip from an earlier entry ends here.
+            if (coPlayer != null)
+                StopCoroutine(coPlayer);
+            coPlayer = StartCoroutine(PlayAudios());
         }
     }
 

@@ -110,9 +110,8 @@ public class TxPathFollowItem : MonoBehaviour {
                     childCheck = true;
                     if (childTr.gameObject.activeSelf)
                     {
-                        // bAlpha is not passed on, so items below the first child always fade.
-                        // Each level gets 0.1 s more fade time.
-                        childTr.PlayChildPathFollow(fTime + 0.1f);
+                        // bAlpha is passed on down the chain. Each level gets 0.1 s more fade time.
+                        childTr.PlayChildPathFollow(fTime + 0.1f, bAlpha);
                     }
              		else
              		{

@@ -47,6 +47,36 @@ public class SoundTests : EngineTest
     }
 
     [Fact]
+    public void StopEndsTheSequenceAtOnceAndPlayingAgainStartsAfresh()
+    {
+        AudioClip a = TestScene.Clip(2f), b = TestScene.Clip(1f), c = TestScene.Clip(1f);
+        GooSoundBase seq = Host.AddComponent<GooSoundBase>(new GameObject("Seq"), "audios", new[] { a, b, c });
+        GooSoundPlayer player = Host.AddComponent<GooSoundPlayer>(new GameObject("Player"), "audios", new[] { a, b, c });
+        GooOncePlayer once = Host.AddComponent<GooOncePlayer>(new GameObject("Once"), "audios", new[] { a, b, c });
+        GameObject voice = new GameObject("Voice");
+        TestScene.Child(voice, "Text").AddComponent<TextMeshProUGUI>();
+        GooOncePlayerWithUISub sub = Host.AddComponent<GooOncePlayerWithUISub>(voice, "audios", new[] { Sub(a, "A"), Sub(b, "B"), Sub(c, "C") });
+        seq.PlayVRSound();
+        player.VRAudioPlay();
+        once.VRAudioPlay();
+        sub.VRAudioPlay();
+        Host.RunSeconds(0.5f);
+        seq.StopSound();
+        player.VRAudioStop();
+        once.VRAudioStop();
+        sub.VRAudioStop();
+        seq.PlayVRSound();
+        player.VRAudioPlay();
+        Host.RunSeconds(2.2f);
+        List<AudioClip> Of(Component s) => Host.SoundsPlayed.FindAll(p => p.Key.gameObject == s.gameObject).ConvertAll(p => p.Value);
+        Assert.Equal(new[] { a, a, b }, Of(seq));
+        Assert.Equal(new[] { a, a, b }, Of(player));
+        Assert.Equal(new[] { a }, Of(once));
+        Assert.Equal(new[] { a }, Of(sub));
+        Assert.False(UISubController.instance.transform.Find("sub_Bottom").gameObject.activeSelf);
+    }
+
+    [Fact]
     public void ManagerPlaysStopsAndRemovesTheRegisteredSounds()
     {
         GameObject ends = Inactive("End");
@@ -61,6 +91,7 @@ public class SoundTests : EngineTest
         Assert.True(ends.activeSelf);
         manager.RemoveAllSound();
         Assert.True(seq == null && one == null);
+        manager.RemoveAllSound();
     }
 
     [Fact]
@@ -122,10 +153,14 @@ public class SoundTests : EngineTest
         GooSoundTriggerOnceFadeOut fade = Host.AddComponent<GooSoundTriggerOnceFadeOut>(fadeZone, "audios", new[] { d }, "fadeTime", 1f, "bIsTriggerExitStop", true);
         Host.RunFrames(3);
         hero.transform.position = zone.transform.position;
+        Host.RunSeconds(0.3f);
+        hero.transform.position = Vector3.up;
+        Host.Frame();
+        hero.transform.position = zone.transform.position;
         Host.RunSeconds(1.2f);
         hero.transform.position = fadeZone.transform.position;
         Host.RunSeconds(2f);
-        Assert.Equal(new[] { a, b, d }, Played());
+        Assert.Equal(new[] { a, a, b, d }, Played());
         Assert.True(fade.bIsPlaying);
         hero.transform.position = Vector3.up;
         Host.Frame();
@@ -159,7 +194,7 @@ public class SoundTests : EngineTest
         PlayerPrefs.SetString("Language", "0");
         UserInfo.Instance.bisBlindMode = true;
         AudioClip line = TestScene.Clip(1f);
-        FakeHelpVoice fake = Host.AddComponent<FakeHelpVoice>(new GameObject("FakeHelpVoice"), "voices", new[] { TestScene.Clip(1f) }, "engVoices", new[] { line }, "firstDelay", 0.5f);
+        FakeHelpVoice fake = Host.AddComponent<FakeHelpVoice>(new GameObject("FakeHelpVoice"), "voices", new[] { TestScene.Clip(1f) }, "engVoices", new[] { line }, "firstDelay", 0.5f, "anyDelay", 0.5f);
         GameObject spot = Inactive("Spot");
         spot.transform.position = new Vector3(3f, 0f, 4f);
         spot.AddComponent<EnablePlayFakeVoice>();
@@ -227,14 +262,14 @@ public class SoundTests : EngineTest
         CharacterController cc = walker.AddComponent<CharacterController>();
         cc.center = Vector3.up;
         FootStepPlayer steps = Host.AddComponent<FootStepPlayer>(walker, "dbManager", db, "audioSource", walker.AddComponent<AudioSource>(), "characterController", cc,
-            "triggerBy", Footsteps.TriggeredBy.TRAVELED_DISTANCE, "groundCheckDistance", 1f, "maxVol", 1f);
+            "triggerBy", Footsteps.TriggeredBy.TRAVELED_DISTANCE, "distanceBetweenSteps", 2.5f, "maxVol", 1f);
         for (int i = 0; i < 90; i++)
         {
             cc.Move(new Vector3(0.1f, 0f, 0f));
             Host.Frame();
         }
         List<AudioClip> played = Played();
-        Assert.InRange(played.Count, 6, 8);
+        Assert.Equal(3, played.Count);
         Assert.All(played, clip => Assert.Contains(clip, woodSteps));
 
         Host.SoundsPlayed.Clear();

@@ -67,6 +67,26 @@ public class TextTests : EngineTest
         Assert.False(Caption().gameObject.activeSelf);
     }
 
+    [Fact]
+    public void PathFollowChainWithoutFadingKeepsEveryItemVisible()
+    {
+        TxMeshPath path = new GameObject("Root").AddComponent<TxMeshPath>();
+        path.points.Add(new TxPathPoint(Vector3.zero, Quaternion.identity));
+        path.points.Add(new TxPathPoint(new Vector3(0f, 0f, 4f), Quaternion.identity));
+        TxPathFollowItem root = Item(path.gameObject), child = Item(new GameObject("Child")), grand = Item(new GameObject("Grand"));
+        root.bIsRoot = true;
+        root.childTr = child;
+        child.childTr = grand;
+        child.parentTr = root;
+        grand.parentTr = child;
+        child.pathObj = grand.pathObj = path;
+        Host.Frame();
+        root.PlayPathFollow(path, false);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(1f, child.GetComponent<TextMeshPro>().alpha);
+        Assert.Equal(1f, grand.GetComponent<TextMeshPro>().alpha);
+    }
+
     static TXSoundObject Spot(string text, Vector3 position)
     {
         TXSoundObject obj = new GameObject(text).AddComponent<TXSoundObject>();
