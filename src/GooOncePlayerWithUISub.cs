@@ -116,9 +116,11 @@ public class GooOncePlayerWithUISub : MonoBehaviour
     public void VRAudioStop()
     {
         if (coPlayer != null)
+        {
             StopCoroutine(coPlayer);
-        if (coPlayer != null && bIsPlaying && !string.IsNullOrEmpty(audios[idx].text))
-            Singleton_PrefabUI<UISubController>.instance.CloseSubWindow(audios[idx].removeTime, audios[idx].subType);
+            if (bIsPlaying && !string.IsNullOrEmpty(audios[idx].text))
+                Singleton_PrefabUI<UISubController>.instance.CloseSubWindow(audios[idx].removeTime, audios[idx].subType);
+        }
         bIsPlaying = false;
         idx = 0;
         vrAudio.audioSource.Stop();
